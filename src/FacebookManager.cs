@@ -1,8 +1,8 @@
 using UnityEngine;
 using Facebook.Unity;
+using Assets.Scripts.Facebook;
 using System.Collections.Generic;
 using System;
-using Facebook.MiniJSON;
 using UnityEngine.Analytics;
 using System.Runtime.InteropServices;
 using UnityEngine.SocialPlatforms;

@@ -1,11 +1,9 @@
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.Monetization;
 using UnityEngine.Purchasing;
 using UnityEngine.SocialPlatforms;
 using Assets.Scripts.Facebook;
 using System.Collections.Generic;
-using VelnoLia.TunnelRush.GameManager;
 using UnityEngine.Audio;
 using UnityEngine.Analytics;
 using VelnoLia.TunnelRush;
@@ -104,8 +102,8 @@ public class OptionsMenu : MonoBehaviour
         bool viewHigh = PlayerPrefs.GetInt("ViewDistance", 1) == 1; //default is true            
         // A high view distance gives a tunnel of 500 and a low one gives 350. setFogDistance runs
         // after the length is set so the fog follows the new value.
-        LevelManager.tunnelLength = viewHigh ? 500 : 350;
-        LevelManager.setFogDistance();
+        GameManager.LevelManager.tunnelLength = viewHigh ? 500 : 350;
+        GameManager.LevelManager.setFogDistance();
 
         bool deathRecording = PlayerPrefs.GetInt("DeathRecording", 1) == 1; //default is true
         ShareGif.SetActive(deathRecording);

@@ -2,8 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using VelnoLia.TunnelRush;
-using UnityEngine.Monetization;
-using VelnoLia.TunnelRush.GameManager;
 using UnityEngine.Analytics;
 
 /// <summary>

@@ -109,7 +109,7 @@ public class PlayerPrefsManager : MonoBehaviour
         PlayerPrefs.SetString(prefName, value.ToBinary().ToString());
     }
 
-    public static DateTime GetDate(string prefName, DateTime defaultValue) {
+    public static DateTime GetDate(string prefName, DateTime defaultValue = default(DateTime)) {
         // Convert.ToInt64 throws if the stored string is not a number, so this key must only ever
         // be written through SetDate.
         long dateBinary = Convert.ToInt64(PlayerPrefs.GetString(prefName, defaultValue.ToBinary().ToString()));

@@ -64,7 +64,7 @@ namespace VelnoLia.TunnelRush
 
 GameManager.instance.ShowCurrencies();
 
-            if (GameManager.CurrentMode.inputMode == InputMode.Shape)
+            if (GameManager.CurrentMode.inputMode == PlayerControl.MobileInputMode.Touch)
             {
                 leftArrow.gameObject.SetActive(true);
                 rightArrow.gameObject.SetActive(true);

@@ -251,7 +251,7 @@ namespace VelnoLia.TunnelRush
         {
 
             float distance = player.Speed;
-            if(GameManager.CurrentState == GameManager.GameState.Menu){
+            if(GameManager.CurrentState == GameManager.GameState.InMenus){
                 // In the menu the track scrolls at a fixed 20 units per second while the player's
                 // own speed does not apply.
                 distance = 20f;

@@ -178,7 +178,7 @@ namespace VelnoLia.TunnelRush
                 return Input.GetAxis("Horizontal");
             }
 
-            if (GameManager.CurrentMode.inputMode == GameModeData.MobileInputMode.Touch)
+            if (GameManager.CurrentMode.inputMode == PlayerControl.MobileInputMode.Touch)
             {
                 float steer = 0.0f;
                 if (InputsController.leftButtonDown)
@@ -253,7 +253,7 @@ namespace VelnoLia.TunnelRush
             // this point runs only during play.
             root.Rotate(Vector3.forward, turn * SteerSpeed, Space.Self);
 
-            if (GameManager.CurrentState == GameManager.GameState.Menu)
+            if (GameManager.CurrentState == GameManager.GameState.InMenus)
             {
                 return;
             }
