@@ -1,0 +1,21 @@
+// Stand-in for the Amplify Bloom image effect: its settings as plain data; nothing is drawn.
+using UnityEngine;
+
+namespace AmplifyBloom
+{
+    public enum UpscaleQualityEnum { Realistic, Natural }
+    public enum PrecisionModes { Low, High }
+    public enum MainThresholdSizeEnum { Full, Half, Quarter }
+
+    public class AmplifyBloomEffect : MonoBehaviour
+    {
+        public UpscaleQualityEnum UpscaleQuality { get; set; } = UpscaleQualityEnum.Realistic;
+        public PrecisionModes CurrentPrecisionMode { get; set; } = PrecisionModes.Low;
+        public MainThresholdSizeEnum MainThresholdSize { get; set; } = MainThresholdSizeEnum.Full;
+        public float OverallThreshold { get; set; } = 0.53f;
+        public float OverallIntensity { get; set; } = 0.8f;
+        public float LensStarburstStrength { get; set; } = 2f;
+        int downsample = 5;
+        public int BloomDownsampleCount { get => downsample; set => downsample = System.Math.Clamp(value, 1, 6); }
+    }
+}

@@ -1,0 +1,71 @@
+// Stand-in for the Unity engine: Social and UnityEngine.SocialPlatforms. Until a platform is made active (Google Play's stand-in does), a local platform whose user never signs in.
+using System;
+using UnityEngine.SocialPlatforms;
+
+namespace UnityEngine.SocialPlatforms
+{
+    public interface IUserProfile
+    {
+        string userName { get; }
+        string id { get; }
+    }
+
+    public interface ILocalUser : IUserProfile
+    {
+        void Authenticate(Action<bool> callback);
+        bool authenticated { get; }
+        bool underage { get; }
+    }
+
+    public interface ISocialPlatform
+    {
+        ILocalUser localUser { get; }
+        void Authenticate(ILocalUser user, Action<bool> callback);
+        void ReportScore(long score, string board, Action<bool> callback);
+        void ReportProgress(string achievementID, double progress, Action<bool> callback);
+        void ShowAchievementsUI();
+        void ShowLeaderboardUI();
+    }
+
+    // No account to sign in to on this device: authentication and reports answer false a frame later.
+    public class Local : ISocialPlatform
+    {
+        class User : ILocalUser
+        {
+            public Local platform;
+            public string userName { get { return ""; } }
+            public string id { get { return "0"; } }
+            public bool authenticated { get { return false; } }
+            public bool underage { get { return false; } }
+            public void Authenticate(Action<bool> callback) { platform.Authenticate(this, callback); }
+        }
+
+        readonly User user;
+        public Local() { user = new User { platform = this }; }
+        public ILocalUser localUser { get { return user; } }
+
+        public void Authenticate(ILocalUser user, Action<bool> callback) { Answer(callback); }
+        public void ReportScore(long score, string board, Action<bool> callback) { Answer(callback); }
+        public void ReportProgress(string achievementID, double progress, Action<bool> callback) { Answer(callback); }
+        public void ShowAchievementsUI() { Host.Print("Social: achievements need a signed-in user"); }
+        public void ShowLeaderboardUI() { Host.Print("Social: leaderboards need a signed-in user"); }
+
+        static void Answer(Action<bool> callback) { if (callback != null) Host.Later(() => callback(false)); }
+    }
+}
+
+namespace UnityEngine
+{
+    public static class Social
+    {
+        static ISocialPlatform active;
+        static Social() { Host.OnReset(() => active = null); }
+
+        public static ISocialPlatform Active { get { return active ?? (active = new Local()); } set { active = value; } }
+        public static ILocalUser localUser { get { return Active.localUser; } }
+        public static void ReportScore(long score, string board, Action<bool> callback) { Active.ReportScore(score, board, callback); }
+        public static void ReportProgress(string achievementID, double progress, Action<bool> callback) { Active.ReportProgress(achievementID, progress, callback); }
+        public static void ShowAchievementsUI() { Active.ShowAchievementsUI(); }
+        public static void ShowLeaderboardUI() { Active.ShowLeaderboardUI(); }
+    }
+}

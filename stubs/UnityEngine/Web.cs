@@ -1,0 +1,47 @@
+// Stand-in for the Unity engine: WWW. There is no network here: a file:// address loads the file, any other address fails; either way the answer comes on the next frame.
+using System;
+using System.IO;
+
+namespace UnityEngine
+{
+    public class WWW : CustomYieldInstruction, IDisposable
+    {
+        string path;
+
+        public WWW(string url)
+        {
+            this.url = url;
+            Host.Later(() =>
+            {
+                if (url.StartsWith("file://", StringComparison.OrdinalIgnoreCase))
+                {
+                    path = Uri.UnescapeDataString(url.Substring(7));
+                    try { bytes = File.ReadAllBytes(path); }
+                    catch (Exception e) { error = "Couldn't open file " + path + ": " + e.Message; }
+                }
+                else error = "Cannot resolve destination host";
+                isDone = true;
+            });
+        }
+
+        public string url { get; private set; }
+        public bool isDone { get; private set; }
+        public string error { get; private set; }
+        public byte[] bytes { get; private set; } = new byte[0];
+        public float progress { get { return isDone ? 1 : 0; } }
+        public override bool keepWaiting { get { return !isDone; } }
+
+        // A new texture from the data each time, named after the file; not an image: Unity's 8x8 placeholder.
+        public Texture2D texture
+        {
+            get
+            {
+                var t = new Texture2D(2, 2) { name = path != null ? Path.GetFileNameWithoutExtension(path) : "" };
+                t.LoadImage(bytes);
+                return t;
+            }
+        }
+
+        public void Dispose() { }
+    }
+}
