@@ -1,0 +1,71 @@
+// Test helper: starts the game the way example/ does, in a fresh state as a new launch of the app
+// would have it, and drives it with the typed commands of shared/design.md.
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public sealed class GameRun
+{
+    readonly StringWriter output = new StringWriter();
+
+    /// <summary>Launches the app; prepare (stand-ins' data, PlayerPrefs of earlier launches) runs before the splash loads.</summary>
+    public GameRun(Action prepare = null, bool wait = true)
+    {
+        NewProcess();
+        Host.Output = output;
+        Program.Register();
+        if (prepare != null) prepare();
+        Host.LoadScene("Splash");
+        if (wait) Do("wait 4");
+    }
+
+    /// <summary>A relaunch keeps PlayerPrefs, as the phone does: they are saved on quit and read back.</summary>
+    public static GameRun Relaunch(Action prepare = null)
+    {
+        string file = Path.GetTempFileName();
+        Host.PlayerPrefsPath = file;
+        Host.Execute("quit");
+        return new GameRun(() => { Host.PlayerPrefsPath = file; if (prepare != null) prepare(); });
+    }
+
+    /// <summary>Runs typed commands; returns what they printed.</summary>
+    public string Do(params string[] commands)
+    {
+        int from = output.GetStringBuilder().Length;
+        foreach (string c in commands) Host.Execute(c);
+        return output.ToString().Substring(from);
+    }
+
+    public string Show() { return Host.Show(); }
+    public string Printed { get { return output.ToString(); } }
+
+    /// <summary>A line of the screen: the object's name and what follows it, e.g. "GoldText \"250\"".</summary>
+    public string Line(string name)
+    {
+        return Show().Split('\n').Select(l => l.Trim()).FirstOrDefault(l => l.StartsWith(name + " ") || l == name);
+    }
+
+    public static T Find<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectOfType<T>(); }
+
+    /// <summary>
+    /// Every launch of the app is a new process: the engine is reset and the game's static fields
+    /// go back to their initial values (static initializers run again).
+    /// </summary>
+    static void NewProcess()
+    {
+        Host.Reset();
+        Host.PlayerPrefsPath = null;
+        foreach (Type type in typeof(VelnoLia.TunnelRush.GameManager).Assembly.GetTypes())
+        {
+            if (type.IsGenericTypeDefinition) continue;
+            foreach (FieldInfo f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, null);
+            if (type.TypeInitializer != null) type.TypeInitializer.Invoke(null, null);
+        }
+    }
+}
