@@ -186,16 +186,16 @@ public class OptionsMenu : MonoBehaviour
         else
         {
             btn_Bloom.GetComponent<Image>().color = Color.red;
-            btn_Bloom.GetComponentInChildren<Text>().text = "Off";
+            btn_Bloom.GetComponentInChildren<Text>(true).text = "Off";
         }
 
         bool viewHigh = PlayerPrefs.GetInt("ViewDistance", 1) == 1; //default is true
         btn_ViewDistance.GetComponent<Image>().color = viewHigh ? Color.green : Color.yellow;
-        btn_ViewDistance.GetComponentInChildren<Text>().text = viewHigh ? "High" : "Low";
+        btn_ViewDistance.GetComponentInChildren<Text>(true).text = viewHigh ? "High" : "Low";
 
         bool deathRecording = PlayerPrefs.GetInt("DeathRecording", 1) == 1; //default is true
         btn_DeathRecorder.GetComponent<Image>().color = deathRecording ? Color.green : Color.red;
-        btn_DeathRecorder.GetComponentInChildren<Text>().text = deathRecording ? "On" : "Off";        
+        btn_DeathRecorder.GetComponentInChildren<Text>(true).text = deathRecording ? "On" : "Off";        
     }
 
     public void FacebookLogout()

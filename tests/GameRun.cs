@@ -4,6 +4,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Reflection.Emit;
 using UnityEngine;
 using Xunit;
 
@@ -63,9 +64,25 @@ public sealed class GameRun
         foreach (Type type in typeof(VelnoLia.TunnelRush.GameManager).Assembly.GetTypes())
         {
             if (type.IsGenericTypeDefinition) continue;
-            foreach (FieldInfo f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+            FieldInfo[] fields = type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+            foreach (FieldInfo f in fields)
                 if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, null);
-            if (type.TypeInitializer != null) type.TypeInitializer.Invoke(null, null);
+            if (type.TypeInitializer == null) continue;
+            // ConstructorInfo.Invoke no longer re-runs a type initializer that has run (.NET 7+); a call
+            // from IL does. Readonly fields keep their first objects: compiled code may hold those.
+            var kept = fields.Where(f => f.IsInitOnly).Select(f => new { f, value = f.GetValue(null) }).ToList();
+            Emit(il => il.Emit(OpCodes.Call, type.TypeInitializer), null);
+            foreach (var k in kept)
+                Emit(il => { il.Emit(OpCodes.Ldarg_0); il.Emit(OpCodes.Unbox_Any, k.f.FieldType); il.Emit(OpCodes.Stsfld, k.f); }, k.value);
         }
+    }
+
+    static void Emit(Action<ILGenerator> body, object arg)
+    {
+        var method = new DynamicMethod("reinit", null, new[] { typeof(object) }, typeof(GameRun).Module, true);
+        ILGenerator il = method.GetILGenerator();
+        body(il);
+        il.Emit(OpCodes.Ret);
+        method.Invoke(null, new[] { arg });
     }
 }
