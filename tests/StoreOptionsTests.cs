@@ -96,7 +96,7 @@ public class StoreOptionsTests
         g.Do("tap PrevShipButton", "tap PrevShipButton", "wait 1", "tap LikePageButton");
         Host.InstalledPackages.Add("com.facebook.katana");
         g.Do("tap LikePageButton", "wait 1");
-        Assert.Equal(new[] { "https://www.facebook.com/TunnelRushPage", "fb://page/TunnelRushPage" }, Host.OpenedUrls);
+        Assert.Equal(new[] { "https://www.facebook.com/ExamplePage", "fb://page/ExamplePage" }, Host.OpenedUrls);
         Assert.Equal("1,2", PlayerPrefs.GetString("UnlockedShips"));
         g.Do("wait 1.5");
         Assert.Equal("1,2,9", PlayerPrefs.GetString("UnlockedShips"));

@@ -85,7 +85,6 @@ namespace VelnoLia.TunnelRush
         static void BuildMainMenu(Transform menus, GameManager gm, ShipsManager ships, TutoManager tuto)
         {
             var main = NewPage("MainMenu", menus);
-            NewText("Title", main, "TUNNEL RUSH");
             NewButton("PlayButton", main, "Play", () => { ships.displaySelectedShip(); gm.OnPlayButtonClick(); });
             NewButton("ShopButton", main, "Shop", gm.ShowShopMenu);
             NewButton("OptionsButton", main, "Options", gm.ShowOptionsMenu);

@@ -1,4 +1,4 @@
-// Stand-in for the Facebook SDK's MiniJSON: JSON text to and from nested Dictionary<string, object> /
+// Part of the Facebook stand-in, used by FB.cs alone (the game does not call it): JSON text to and from nested Dictionary<string, object> /
 // List<object> values (longs, doubles, strings, bools), as the SDK's results hold them.
 using System.Linq;
 using System.Text.Encodings.Web;
@@ -6,7 +6,7 @@ using System.Text.Json;
 
 namespace Facebook.MiniJSON
 {
-    public static class Json
+    internal static class Json
     {
         static readonly JsonSerializerOptions options = new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
 
