@@ -13,14 +13,6 @@ using Xunit;
 
 public class EconomyTests
 {
-    // A launch with the power-up tutorial already done.
-    static GameRun Launch(Action prepare = null)
-    {
-        return new GameRun(() => { PlayerPrefs.SetInt("TutoPowerUps", 1); if (prepare != null) prepare(); });
-    }
-
-    static void Play(GameRun g) { g.Do("tap PlayButton", "wait 1", "tap StartButton", "wait 1.5"); }
-
     // Flies on untouched until the ship hits an obstacle; returns the distance of the crash.
     static float FlyToCrash(GameRun g)
     {
@@ -34,14 +26,6 @@ public class EconomyTests
     static string MinutesAgo(double m) { return DateTime.Now.AddMinutes(-m).ToBinary().ToString(); }
     static DateTime Stored(string key) { return DateTime.FromBinary(long.Parse(PlayerPrefs.GetString(key))); }
 
-    // The line under an object on the screen (a button's label).
-    static string Under(GameRun g, string name)
-    {
-        var lines = g.Show().Split('\n').Select(l => l.Trim()).ToList();
-        int i = lines.FindIndex(l => l.StartsWith(name + " "));
-        return i < 0 ? null : lines[i + 1];
-    }
-
     static bool Sounding(string sfx)
     {
         return UnityEngine.Object.FindObjectsOfType<AudioSource>().Any(a => a.isPlaying && a.clip != null && a.clip.name.StartsWith(sfx));
@@ -50,8 +34,8 @@ public class EconomyTests
     [Fact]
     public void J5_PickUpItems()
     {
-        var g = Launch();
-        Play(g);
+        var g = GameRun.Launch();
+        g.Play();
         bool flying = false, lagging = false;
         for (int i = 0; i < 300 && CurrencyManager.getGold() == 250; i++)
         {
@@ -68,8 +52,8 @@ public class EconomyTests
     [Fact]
     public void J6_PowerUps()
     {
-        var g = Launch(() => PlayerPrefs.SetInt("SlowMotionQty", 1));
-        Play(g);
+        var g = GameRun.Launch(() => PlayerPrefs.SetInt("SlowMotionQty", 1));
+        g.Play();
         g.Do("tap Button_SlowMotion", "key Submit", "wait 0.5");
         float shieldOn = Time.time;
         Assert.Equal(0.6f, Time.timeScale, 2);
@@ -101,8 +85,8 @@ public class EconomyTests
     [Fact]
     public void J7_CrashAndGameOver()
     {
-        var g = Launch(() => PlayGamesPlatform.PlayerName = "Tester");
-        Play(g);
+        var g = GameRun.Launch(() => PlayGamesPlatform.PlayerName = "Tester");
+        g.Play();
         float distance = FlyToCrash(g);
         Assert.Equal(9, Pref("LifesQte", 10));
         Assert.Equal((int)distance, Pref("AllTimeTotalDistance"));
@@ -111,7 +95,7 @@ public class EconomyTests
         g.Do("wait 1");
         Assert.False(Seen(g, "CrashText"));
         g.Do("wait 1");
-        Assert.Equal("Text \"5\"", Under(g, "ContinueGems"));
+        Assert.Equal("Text \"5\"", g.Under("ContinueGems"));
         Assert.Equal((int)distance, PlayFabServer.LoggedIn.Statistics["TouchMode"]);
         Assert.True(PlayGamesPlatform.Scores.ContainsKey("LEADERBOARD_ID_TOUCH_MODE"));
         Assert.True(PlayGamesPlatform.Achievements.ContainsKey("ACHIEVEMENT_ID_REACH_5000_METERS"));
@@ -120,9 +104,9 @@ public class EconomyTests
     [Fact]
     public void J8_AfterACrash_RestartAndHome()
     {
-        var g = Launch();
+        var g = GameRun.Launch();
         g.Do("wait 100");
-        Play(g);
+        g.Play();
         float crash = FlyToCrash(g);
         g.Do("wait 2", "tap RestartButton", "wait 1.5");
         Assert.Equal(new[] { "video" }, Advertisement.Shown);
@@ -137,8 +121,8 @@ public class EconomyTests
     [Fact]
     public void J8_AfterACrash_ContinueAndTryMode()
     {
-        var g = Launch();
-        Play(g);
+        var g = GameRun.Launch();
+        g.Play();
         float crash = FlyToCrash(g);
         g.Do("wait 2", "tap ContinueAd", "wait 0.5");
         Assert.Contains("rewarded Crosspromo1", Chartboost.Shown);
@@ -164,7 +148,7 @@ public class EconomyTests
     [Fact]
     public void J10_Lives()
     {
-        var g = Launch(() => { PlayerPrefs.SetInt("LifesQte", 0); PlayerPrefs.SetString("LastLifeGivenTime", MinutesAgo(7)); PlayerPrefs.SetInt("Spacegems", 15); });
+        var g = GameRun.Launch(() => { PlayerPrefs.SetInt("LifesQte", 0); PlayerPrefs.SetString("LastLifeGivenTime", MinutesAgo(7)); PlayerPrefs.SetInt("Spacegems", 15); });
         Assert.Equal("LifesText \"0\"", g.Line("LifesText"));
         Assert.True(Seen(g, "TimerText"));
         g.Do("tap PlayButton", "wait 1");
@@ -193,7 +177,7 @@ public class EconomyTests
     [Fact]
     public void J11_Shop()
     {
-        var g = Launch();
+        var g = GameRun.Launch();
         g.Do("tap ShopButton", "wait 1", "tap BuyGold30", "tap BuySlowMo", "tap BuyShield", "wait 2");
         Assert.Equal(15, Pref("Spacegems"));
         Assert.Equal(180, Pref("Gold"));
@@ -238,7 +222,7 @@ public class EconomyTests
     public void LifesManager_GivesWholeTicksUpToTenAndKeepsTheRemainder()
     {
         string twentyAgo = MinutesAgo(20);
-        var g = Launch(() => { PlayerPrefs.SetInt("LifesQte", 3); PlayerPrefs.SetString("LastLifeGivenTime", twentyAgo); });
+        var g = GameRun.Launch(() => { PlayerPrefs.SetInt("LifesQte", 3); PlayerPrefs.SetString("LastLifeGivenTime", twentyAgo); });
         Assert.Equal(5, Pref("LifesQte"));
         Assert.Equal(DateTime.FromBinary(long.Parse(twentyAgo)).AddMinutes(16), Stored("LastLifeGivenTime"));
         // Two hours away: fifteen ticks, but no more than 10 lives.
@@ -251,14 +235,14 @@ public class EconomyTests
     [Fact]
     public void GameManager_ContinuePriceDoublesUpTo30AndEndsAfterFive()
     {
-        var g = Launch(() => PlayerPrefs.SetInt("Spacegems", 200));
-        Play(g);
+        var g = GameRun.Launch(() => PlayerPrefs.SetInt("Spacegems", 200));
+        g.Play();
         var prices = new List<string>();
         for (int i = 0; i < 5; i++)
         {
             FlyToCrash(g);
             g.Do("wait 2");
-            prices.Add(Under(g, "ContinueGems"));
+            prices.Add(g.Under("ContinueGems"));
             g.Do("tap ContinueGems", "wait 0.5");
         }
         Assert.Equal(new[] { 5, 10, 20, 30, 30 }.Select(p => "Text \"" + p + "\""), prices);
@@ -271,18 +255,18 @@ public class EconomyTests
         g.Do("tap RestartButton", "wait 1.5");
         FlyToCrash(g);
         g.Do("wait 2");
-        Assert.Equal("Text \"5\"", Under(g, "ContinueGems"));
+        Assert.Equal("Text \"5\"", g.Under("ContinueGems"));
     }
 
     [Fact]
     public void GameManager_SavesTheRecordOnlyWhenBroken()
     {
-        var g = Launch(() => PlayerPrefs.SetFloat("TouchModeRecordDistance", 100000f));
-        Play(g);
+        var g = GameRun.Launch(() => PlayerPrefs.SetFloat("TouchModeRecordDistance", 100000f));
+        g.Play();
         FlyToCrash(g);
         Assert.Equal(100000f, PlayerPrefs.GetFloat("TouchModeRecordDistance"));
-        g = Launch(() => PlayerPrefs.SetFloat("TouchModeRecordDistance", 100f));
-        Play(g);
+        g = GameRun.Launch(() => PlayerPrefs.SetFloat("TouchModeRecordDistance", 100f));
+        g.Play();
         float distance = FlyToCrash(g);
         Assert.Equal(distance, PlayerPrefs.GetFloat("TouchModeRecordDistance"));
     }
@@ -290,7 +274,7 @@ public class EconomyTests
     [Fact]
     public void MyAdsManager_KeepsTheInterstitialCooldownAndReportsNoAd()
     {
-        var g = Launch();
+        var g = GameRun.Launch();
         // The last ad counts as 90 s before the start: none until 100 s in, then one per 190 s.
         MyAdsManager.ShowAd();
         Assert.Empty(Advertisement.Shown);
@@ -311,7 +295,7 @@ public class EconomyTests
         Assert.Empty(Chartboost.Shown);
         Assert.True(MyAdsManager.hasRewardedAd());
 
-        g = Launch(() => { Advertisement.Fill = false; Chartboost.Fill = false; });
+        g = GameRun.Launch(() => { Advertisement.Fill = false; Chartboost.Fill = false; });
         int noAd = Analytics.Events.Count(e => e.name == "NoAd");
         Assert.False(MyAdsManager.hasRewardedAd());
         Assert.False(MyAdsManager.hasRewardedAd());

@@ -25,6 +25,15 @@ public sealed class GameRun
         if (wait) Do("wait 4");
     }
 
+    /// <summary>A launch with the power-up tutorial already done (it pauses the first run).</summary>
+    public static GameRun Launch(Action prepare = null)
+    {
+        return new GameRun(() => { PlayerPrefs.SetInt("TutoPowerUps", 1); if (prepare != null) prepare(); });
+    }
+
+    /// <summary>Play, then Start: a run begins.</summary>
+    public void Play() { Do("tap PlayButton", "wait 1", "tap StartButton", "wait 1.5"); }
+
     /// <summary>A relaunch keeps PlayerPrefs, as the phone does: they are saved on quit and read back.</summary>
     public static GameRun Relaunch(Action prepare = null)
     {
@@ -49,6 +58,22 @@ public sealed class GameRun
     public string Line(string name)
     {
         return Show().Split('\n').Select(l => l.Trim()).FirstOrDefault(l => l.StartsWith(name + " ") || l == name);
+    }
+
+    /// <summary>The screen line just below the named one (a button's label or price).</summary>
+    public string Under(string name)
+    {
+        var lines = Show().Split('\n').Select(l => l.Trim()).ToList();
+        int i = lines.FindIndex(l => l.StartsWith(name + " ") || l == name);
+        return i < 0 ? null : lines[i + 1];
+    }
+
+    /// <summary>A file of the repository (the example data in stubs/).</summary>
+    public static string RepoFile(string path)
+    {
+        var dir = new DirectoryInfo(AppContext.BaseDirectory);
+        while (!File.Exists(Path.Combine(dir.FullName, "README.md"))) dir = dir.Parent;
+        return Path.Combine(dir.FullName, path);
     }
 
     public static T Find<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectOfType<T>(); }

@@ -12,14 +12,8 @@ using A = UnityEngine.Analytics.Analytics;
 
 public class OnlineTests
 {
-    static readonly string Root = FindRoot(AppContext.BaseDirectory);
-    static string FindRoot(string d) => File.Exists(Path.Combine(d, "README.md")) ? d : FindRoot(Path.GetDirectoryName(d));
-    static readonly string Account = Path.Combine(Root, "stubs/Facebook/account.json");
-    static readonly string Players = Path.Combine(Root, "stubs/PlayFab/players.json");
-
-    // The launch as GameRun makes it, with the power-up tutorial done.
-    static GameRun Launch(Action prepare = null) =>
-        new GameRun(() => { PlayerPrefs.SetInt("TutoPowerUps", 1); if (prepare != null) prepare(); });
+    static readonly string Account = GameRun.RepoFile("stubs/Facebook/account.json");
+    static readonly string Players = GameRun.RepoFile("stubs/PlayFab/players.json");
 
     // A players file: this device's account ("OldName", 500 m this week) and a player named "Taken".
     static string OwnPlayers()
@@ -42,7 +36,7 @@ public class OnlineTests
     [Fact]
     public void J15_Nickname()
     {
-        var g = Launch(() => { PlayFabServer.PlayersFile = OwnPlayers(); PlayFabSettings.DeviceUniqueIdentifier = "td-device"; });
+        var g = GameRun.Launch(() => { PlayFabServer.PlayersFile = OwnPlayers(); PlayFabSettings.DeviceUniqueIdentifier = "td-device"; });
         Assert.Contains("Nickname \"OldName\"", g.Show());
         g.Do("tap OptionsButton", "wait 1", "tap ChangeNicknameButton", "wait 1", "tap SendNicknameButton", "wait 1");
         Assert.Contains("Invalid input parameters", g.Line("Error"));
@@ -57,7 +51,7 @@ public class OnlineTests
     [Fact]
     public void J16_OnlineLeaderboards()
     {
-        var g = Launch(() => { FB.AccountFile = Account; PlayFabServer.PlayersFile = Players; });
+        var g = GameRun.Launch(() => { FB.AccountFile = Account; PlayFabServer.PlayersFile = Players; });
         Func<string, PlayFabServer.Player> best = s => PlayFabServer.Players.Where(p => p.Statistics.ContainsKey(s)).OrderByDescending(p => p.Statistics[s]).First();
         string s0 = g.Show();
         Assert.Contains("Label \"Top 10\"", s0);
@@ -86,7 +80,7 @@ public class OnlineTests
     [Fact]
     public void J17_GooglePlay()
     {
-        var g = Launch(() => PlayGamesPlatform.PlayerName = "Ace Pilot");
+        var g = GameRun.Launch(() => PlayGamesPlatform.PlayerName = "Ace Pilot");
         string shown = g.Do("tap GPLeaderboardsButton", "tap GPAchievementsButton", "wait 0.5");
         Assert.Contains("Google Play Games leaderboards of Ace Pilot:", shown);
         Assert.Contains("Google Play Games achievements of Ace Pilot:", shown);
@@ -108,11 +102,11 @@ public class OnlineTests
     [Fact]
     public void J18_PlayFabAccount()
     {
-        Launch(() => { PlayGamesPlatform.PlayerName = "Ace Pilot"; PlayFabSettings.DeviceUniqueIdentifier = "td-device"; });
+        GameRun.Launch(() => { PlayGamesPlatform.PlayerName = "Ace Pilot"; PlayFabSettings.DeviceUniqueIdentifier = "td-device"; });
         Assert.Equal("td-device", PlayFabServer.LoggedIn.CustomId);
         Assert.Equal("Ace Pilot", PlayFabServer.LoggedIn.DisplayName);
 
-        var g = Launch(() => { FB.AccountFile = Account; PlayFabServer.PlayersFile = Players; });
+        var g = GameRun.Launch(() => { FB.AccountFile = Account; PlayFabServer.PlayersFile = Players; });
         Assert.Equal("User" + PlayFabServer.LoggedIn.PlayFabId, PlayFabServer.LoggedIn.DisplayName);
         g.Do("tap OptionsButton", "wait 1", "tap OptionsFBLogin", "wait 2");
         Assert.Equal("100001", PlayFabServer.LoggedIn.FacebookId);
@@ -122,7 +116,7 @@ public class OnlineTests
     [Fact]
     public void J19_Facebook()
     {
-        var g = Launch(() => FB.AccountFile = Account);
+        var g = GameRun.Launch(() => FB.AccountFile = Account);
         g.Do("tap OptionsButton", "wait 1", "tap OptionsFBLogin", "wait 2", "tap OptionsCloseButton", "wait 1", "tap OptionsButton", "wait 1");
         Assert.Equal("FBNameText \"Logged as:\\nAlex Moreau\"", g.Line("FBNameText"));
         g.Do("tap OptionsCloseButton", "wait 1", "tap LbInviteFriends", "tap SendGemsButton", "wait 0.5");
@@ -152,7 +146,7 @@ public class OnlineTests
     [Fact]
     public void NicknameMenu_ErrorPathKeepsTheMenuAndTheName()
     {
-        var g = Launch(() => { PlayFabServer.PlayersFile = OwnPlayers(); PlayFabSettings.DeviceUniqueIdentifier = "td-device"; });
+        var g = GameRun.Launch(() => { PlayFabServer.PlayersFile = OwnPlayers(); PlayFabSettings.DeviceUniqueIdentifier = "td-device"; });
         g.Do("tap OptionsButton", "wait 1", "tap ChangeNicknameButton", "wait 1", "type NicknameInput Taken", "tap SendNicknameButton");
         Assert.NotNull(g.Line("NicknameLoading"));
         g.Do("wait 1");
@@ -173,7 +167,7 @@ public class OnlineTests
     [Fact]
     public void Progress_ClampedRisingOnly_ReportedOncePerNewValue()
     {
-        var g = Launch();   // no Google player: the first reports fail
+        var g = GameRun.Launch();   // no Google player: the first reports fail
         var ach = AchievementsManager.Achievements.reach_10000_meters;
         var lb = LeaderboardsManager.Leaderboards.travel_distance_gyro_mode;
         ach.Progress = 150; lb.Progress = 250; ach.Progress = -5; lb.Progress = 40;

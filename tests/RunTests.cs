@@ -9,13 +9,6 @@ using Xunit;
 
 public class RunTests
 {
-    static GameRun Launch(Action prepare = null)
-    {
-        return new GameRun(() => { PlayerPrefs.SetInt("TutoPowerUps", 1); if (prepare != null) prepare(); });
-    }
-
-    static void StartRun(GameRun g) { g.Do("tap PlayButton", "wait 1", "tap StartButton", "wait 1.5"); }
-
     static int Distance(GameRun g) { return int.Parse(g.Line("Distance").Split('"')[1].TrimEnd('m')); }
 
     // The part of the screen under one object (its line and the deeper-indented lines after it).
@@ -81,7 +74,7 @@ public class RunTests
     [Fact]
     public void J3_ChooseAMode()
     {
-        var g = Launch(() => PlayerPrefs.SetFloat("GyroModeRecordDistance", 321.5f));
+        var g = GameRun.Launch(() => PlayerPrefs.SetFloat("GyroModeRecordDistance", 321.5f));
         string menu = g.Show();
         Assert.Contains("LockText \"Unlocks in <color=#3EFF00FF>5 000</color> meters\"", menu);
         Assert.Contains("Record \"Record: <color=#3EFF00FF>321.5m</color>\"", menu);
@@ -107,8 +100,8 @@ public class RunTests
     [Fact]
     public void J4_PlayARun()
     {
-        var g = Launch(() => PlayerPrefs.SetFloat("TouchModeRecordDistance", 150f));
-        StartRun(g);
+        var g = GameRun.Launch(() => PlayerPrefs.SetFloat("TouchModeRecordDistance", 150f));
+        g.Play();
         string hud = g.Show();
         Assert.Contains("Record \"Record: 150.0m\"", hud);
         Assert.Contains("Speed \"Speed: ", hud);
@@ -141,8 +134,8 @@ public class RunTests
     [Fact]
     public void J9_Pause()
     {
-        var g = Launch();
-        StartRun(g);
+        var g = GameRun.Launch();
+        g.Play();
         g.Do("key Cancel", "wait 1");
         Assert.Equal(0f, Time.timeScale);
         Assert.Contains("PauseText \"PAUSED\"", g.Show());
@@ -187,7 +180,7 @@ public class RunTests
     [Fact]
     public void J25_VisualEffectsAndSmallParts()
     {
-        var g = Launch(() => PlayerPrefs.SetInt("BloomQuality", (int)BloomManager.BloomQualities.Low));
+        var g = GameRun.Launch(() => PlayerPrefs.SetInt("BloomQuality", (int)BloomManager.BloomQualities.Low));
         var bloom = GameRun.Find<AmplifyBloomEffect>();
         var cbd = GameRun.Find<CustomBeatDetection>();
         Assert.True(bloom.enabled);
@@ -254,7 +247,7 @@ public class RunTests
     [Fact]
     public void LevelSection_FixedFirstAndLastBlocks()
     {
-        Launch();
+        GameRun.Launch();
         foreach (string name in new[] { "Section_Warmup", "Section_Obstacles", "Section_Outside" })
         {
             var s = GameObject.Find(name).GetComponent<LevelSection>();
@@ -275,7 +268,7 @@ public class RunTests
     [Fact]
     public void GameModeButton_LockTextFromAllTimeDistance()
     {
-        Launch();
+        GameRun.Launch();
         var cases = new[] {
             new { distance = 0, mode = "Left", text = "5 000" }, new { distance = 4001, mode = "Left", text = "999" },
             new { distance = 4999, mode = "Left", text = "1" }, new { distance = 5000, mode = "Left", text = (string)null },
@@ -297,7 +290,7 @@ public class RunTests
     [Fact]
     public void PoolsManager_ReusesGrowsOrRefuses()
     {
-        Launch();
+        GameRun.Launch();
         var pools = PoolsManager.instance.pools;
         Pool sounds = pools["Explosion"], icons = pools["GoldUI"];
 

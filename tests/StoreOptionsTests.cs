@@ -14,19 +14,6 @@ using Xunit;
 
 public class StoreOptionsTests
 {
-    static GameRun Launch(Action more = null)
-    {
-        return new GameRun(() => { PlayerPrefs.SetInt("TutoPowerUps", 1); if (more != null) more(); });
-    }
-
-    // The screen line just below the named one (a button's label or price).
-    static string Under(GameRun g, string name)
-    {
-        var lines = g.Show().Split('\n').Select(l => l.Trim()).ToList();
-        int i = lines.FindIndex(l => l.StartsWith(name + " ") || l == name);
-        return i < 0 ? null : lines[i + 1];
-    }
-
     static void Crash(GameRun g)
     {
         for (int i = 0; i < 120 && g.Line("RestartButton") == null; i++) g.Do("wait 1");
@@ -50,17 +37,10 @@ public class StoreOptionsTests
         return v;
     }
 
-    static string RepoFile(string path)
-    {
-        var dir = new DirectoryInfo(AppContext.BaseDirectory);
-        while (!File.Exists(Path.Combine(dir.FullName, "README.md"))) dir = dir.Parent;
-        return Path.Combine(dir.FullName, path);
-    }
-
     [Fact]
     public void J12_RealMoneyShop()
     {
-        var g = Launch();
+        var g = GameRun.Launch();
         g.Do("tap ShopButton", "wait 1");
         string price = StandardPurchasingModule.PlaceholderPrice + " " + StandardPurchasingModule.PlaceholderCurrency;
         Assert.Equal(7, Regex.Matches(g.Show(), "Price \"" + price + "\"").Count);
@@ -82,11 +62,11 @@ public class StoreOptionsTests
     [Fact]
     public void J13_Ships()
     {
-        var g = Launch();
+        var g = GameRun.Launch();
         g.Do("tap NextShipButton", "wait 1");
         Assert.Equal("BuyShipGems [button]", g.Line("BuyShipGems"));
-        Assert.Equal("Text \"15\"", Under(g, "BuyShipGems"));
-        Assert.Equal("Text \"200\"", Under(g, "BuyShipGold"));
+        Assert.Equal("Text \"15\"", g.Under("BuyShipGems"));
+        Assert.Equal("Text \"200\"", g.Under("BuyShipGold"));
         g.Do("tap BuyShipGold", "wait 1");
         Assert.Equal("GoldText \"50\"", g.Line("GoldText"));
         Assert.Equal("1,2", PlayerPrefs.GetString("UnlockedShips"));
@@ -107,7 +87,7 @@ public class StoreOptionsTests
     [Fact]
     public void J14_Options()
     {
-        var g = Launch();
+        var g = GameRun.Launch();
         g.Do("tap OptionsButton", "wait 1");
         Assert.Null(g.Line("SoundMuted") ?? g.Line("MusicMuted"));
         g.Do("tap SoundButton", "tap MusicButton", "tap PushToggle", "tap BloomButton",
@@ -121,11 +101,11 @@ public class StoreOptionsTests
         Assert.False(OneSignal.Subscribed);
         Assert.Equal((int)BloomManager.BloomQualities.xLow, PlayerPrefs.GetInt("BloomQuality"));
         Assert.Equal(BloomManager.BloomQualities.xLow, BloomManager.instance.bloomQuality);
-        Assert.Equal("Text \"Low\"", Under(g, "BloomButton"));
-        Assert.Equal("Text \"Low\"", Under(g, "ViewDistanceButton"));
+        Assert.Equal("Text \"Low\"", g.Under("BloomButton"));
+        Assert.Equal("Text \"Low\"", g.Under("ViewDistanceButton"));
         Assert.Equal(350f, GameManager.LevelManager.tunnelLength);
         Assert.Equal(290f, RenderSettings.fogEndDistance);
-        Assert.Equal("Text \"Off\"", Under(g, "DeathRecordingButton"));
+        Assert.Equal("Text \"Off\"", g.Under("DeathRecordingButton"));
         Assert.False(Field<GameObject>(GameRun.Find<OptionsMenu>(), "ShareGif").activeSelf);
         Assert.Equal(1.5f, PlayerPrefs.GetFloat("GyroSensitivity"));
         Assert.Equal(1.5f, GameManager.Player.accelerometerSensitivityMultiplier);
@@ -145,7 +125,7 @@ public class StoreOptionsTests
     [Fact]
     public void J20_Ads()
     {
-        var g = Launch(() => { Chartboost.Fill = false; Advertisement.Result = ShowResult.Skipped; });
+        var g = GameRun.Launch(() => { Chartboost.Fill = false; Advertisement.Result = ShowResult.Skipped; });
         g.Do("tap PlayButton", "wait 1", "tap StartButton");
         Crash(g);
         g.Do("tap HomeButton", "wait 2");
@@ -174,7 +154,7 @@ public class StoreOptionsTests
     [Fact]
     public void J21_RateTheApp()
     {
-        Launch();
+        GameRun.Launch();
         GameRun.Relaunch();
         var g = GameRun.Relaunch();
         g.Do("tap PlayButton", "wait 1", "tap StartButton");
@@ -190,7 +170,7 @@ public class StoreOptionsTests
     [Fact]
     public void J23_LaunchAndCloseStatistics()
     {
-        var g = Launch();
+        var g = GameRun.Launch();
         Assert.Equal(1, Last("AppLaunched", "CounterAppLaunched"));
         Assert.Equal(0, Last("AppLaunched", "MinutesSinceLastClosed"));
         g.Do("wait 56");
@@ -203,7 +183,7 @@ public class StoreOptionsTests
     [Fact]
     public void J24_PushNotifications()
     {
-        Launch(() => PlayerPrefs.SetInt("PushNotifications", 0));
+        GameRun.Launch(() => PlayerPrefs.SetInt("PushNotifications", 0));
         Assert.NotNull(OneSignal.AppId);
         Assert.False(OneSignal.Subscribed);
     }
@@ -211,7 +191,7 @@ public class StoreOptionsTests
     [Fact]
     public void J26_DebugActions()
     {
-        var g = Launch(() => Facebook.Unity.FB.AccountFile = RepoFile("stubs/Facebook/account.json"));
+        var g = GameRun.Launch(() => Facebook.Unity.FB.AccountFile = GameRun.RepoFile("stubs/Facebook/account.json"));
         g.Do("tap OptionsButton", "wait 1", "tap OptionsFBLogin", "wait 1");
         string printed = g.Do("tap DebugAddGems", "tap DebugAddGold", "tap DebugShare", "tap DebugRequestGems", "tap DebugSendGems",
             "tap DebugResolution", "wait 1");
@@ -228,7 +208,7 @@ public class StoreOptionsTests
     [Fact]
     public void RateApp_LaunchTimeAndLaterConditions()
     {
-        var g = Launch(() => PlayerPrefs.SetInt("CounterAppLaunched", 4));
+        var g = GameRun.Launch(() => PlayerPrefs.SetInt("CounterAppLaunched", 4));
         var rate = GameRun.Find<RateApp>();
         Func<bool> shows = () => { rate.Hide(); rate.Display(); return g.Line("RateDialog") != null; };
         Assert.False(shows());                              // under two minutes in the app
@@ -254,10 +234,10 @@ public class StoreOptionsTests
     [Fact]
     public void OptionsMenu_BloomCycle()
     {
-        var g = Launch();
+        var g = GameRun.Launch();
         g.Do("tap OptionsButton", "wait 1");
         var bloom = GameRun.Find<AmplifyBloom.AmplifyBloomEffect>();
-        Assert.Equal("Text \"High\"", Under(g, "BloomButton"));     // the default, 1, is High
+        Assert.Equal("Text \"High\"", g.Under("BloomButton"));     // the default, 1, is High
         // From each stored quality, one tap: the next quality, its label and the effect applied.
         var cycle = new[] {
             Tuple.Create("High", "xLow", "Low", 1), Tuple.Create("xLow", "Off", "Off", 0), Tuple.Create("Off", "High", "High", 5),
@@ -269,7 +249,7 @@ public class StoreOptionsTests
             PlayerPrefs.SetInt("BloomQuality", (int)from);
             g.Do("tap BloomButton");
             Assert.Equal((int)to, PlayerPrefs.GetInt("BloomQuality"));
-            Assert.Equal("Text \"" + c.Item3 + "\"", Under(g, "BloomButton"));
+            Assert.Equal("Text \"" + c.Item3 + "\"", g.Under("BloomButton"));
             Assert.Equal(c.Item4 > 0, bloom.enabled);
             if (c.Item4 > 0) Assert.Equal(c.Item4, bloom.BloomDownsampleCount);
         }
