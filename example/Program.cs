@@ -9,14 +9,14 @@ public static class Program
     public static void Register()
     {
         Host.RegisterLayer("Interactable");
-        Host.RegisterScene("Splash", SplashScene.Build);
+        Host.RegisterScene(SplashScene.Name, SplashScene.Build);
         Host.RegisterScene(GameScene.Name, GameScene.Build);
     }
 
     public static void Main()
     {
         Register();
-        Host.LoadScene("Splash");
+        Host.LoadScene(SplashScene.Name);
         Host.Run(Console.In);
     }
 }

@@ -23,8 +23,6 @@ public class EconomyTests
 
     static bool Seen(GameRun g, string name) { return g.Line(name) != null; }
     static int Pref(string key, int def = 0) { return PlayerPrefs.GetInt(key, def); }
-    static string MinutesAgo(double m) { return DateTime.Now.AddMinutes(-m).ToBinary().ToString(); }
-    static DateTime Stored(string key) { return DateTime.FromBinary(long.Parse(PlayerPrefs.GetString(key))); }
 
     static bool Sounding(string sfx)
     {
@@ -148,7 +146,7 @@ public class EconomyTests
     [Fact]
     public void J10_Lives()
     {
-        var g = GameRun.Launch(() => { PlayerPrefs.SetInt("LifesQte", 0); PlayerPrefs.SetString("LastLifeGivenTime", MinutesAgo(7)); PlayerPrefs.SetInt("Spacegems", 15); });
+        var g = GameRun.Launch(() => { PlayerPrefs.SetInt("LifesQte", 0); PlayerPrefsManager.SetDate("LastLifeGivenTime", DateTime.Now.AddMinutes(-7)); PlayerPrefs.SetInt("Spacegems", 15); });
         Assert.Equal("LifesText \"0\"", g.Line("LifesText"));
         Assert.True(Seen(g, "TimerText"));
         g.Do("tap PlayButton", "wait 1");
@@ -156,7 +154,7 @@ public class EconomyTests
         Assert.False(Seen(g, "StartButton"));
         // Eight minutes pass while the app is away.
         g.Do("background");
-        PlayerPrefs.SetString("LastLifeGivenTime", Stored("LastLifeGivenTime").AddMinutes(-8).ToBinary().ToString());
+        PlayerPrefsManager.SetDate("LastLifeGivenTime", PlayerPrefsManager.GetDate("LastLifeGivenTime").AddMinutes(-8));
         g.Do("foreground", "wait 0.5");
         Assert.Equal("LifesText \"1\"", g.Line("LifesText"));
         Assert.False(Seen(g, "TimerText"));
@@ -165,7 +163,7 @@ public class EconomyTests
         Assert.Equal(5, Pref("Spacegems"));
         Assert.Equal("LifesText \"10\"", g.Line("LifesText"));
 
-        g = GameRun.Relaunch(() => { PlayerPrefs.SetInt("TutoPowerUps", 1); PlayerPrefs.SetInt("LifesQte", 0); PlayerPrefs.SetString("LastLifeGivenTime", MinutesAgo(0)); });
+        g = GameRun.Relaunch(() => { PlayerPrefs.SetInt("TutoPowerUps", 1); PlayerPrefs.SetInt("LifesQte", 0); PlayerPrefsManager.SetDate("LastLifeGivenTime", DateTime.Now); });
         g.Do("tap PlayButton", "wait 1", "tap RefillLivesGems", "wait 1");
         Assert.True(Seen(g, "NoMoneyText"));
         Assert.Equal(0, Pref("LifesQte"));
@@ -221,13 +219,13 @@ public class EconomyTests
     [Fact]
     public void LifesManager_GivesWholeTicksUpToTenAndKeepsTheRemainder()
     {
-        string twentyAgo = MinutesAgo(20);
-        var g = GameRun.Launch(() => { PlayerPrefs.SetInt("LifesQte", 3); PlayerPrefs.SetString("LastLifeGivenTime", twentyAgo); });
+        DateTime twentyAgo = DateTime.Now.AddMinutes(-20);
+        var g = GameRun.Launch(() => { PlayerPrefs.SetInt("LifesQte", 3); PlayerPrefsManager.SetDate("LastLifeGivenTime", twentyAgo); });
         Assert.Equal(5, Pref("LifesQte"));
-        Assert.Equal(DateTime.FromBinary(long.Parse(twentyAgo)).AddMinutes(16), Stored("LastLifeGivenTime"));
+        Assert.Equal(twentyAgo.AddMinutes(16), PlayerPrefsManager.GetDate("LastLifeGivenTime"));
         // Two hours away: fifteen ticks, but no more than 10 lives.
         g.Do("background");
-        PlayerPrefs.SetString("LastLifeGivenTime", Stored("LastLifeGivenTime").AddHours(-2).ToBinary().ToString());
+        PlayerPrefsManager.SetDate("LastLifeGivenTime", PlayerPrefsManager.GetDate("LastLifeGivenTime").AddHours(-2));
         g.Do("foreground");
         Assert.Equal(10, Pref("LifesQte"));
     }

@@ -21,7 +21,7 @@ public sealed class GameRun
         Host.Output = output;
         Program.Register();
         if (prepare != null) prepare();
-        Host.LoadScene("Splash");
+        Host.LoadScene(VelnoLia.TunnelRush.SplashScene.Name);
         if (wait) Do("wait 4");
     }
 
@@ -33,6 +33,13 @@ public sealed class GameRun
 
     /// <summary>Play, then Start: a run begins.</summary>
     public void Play() { Do("tap PlayButton", "wait 1", "tap StartButton", "wait 1.5"); }
+
+    /// <summary>Flies on (two minutes at most) until the restart menu shows after a crash.</summary>
+    public void WaitForRestartMenu()
+    {
+        for (int i = 0; i < 120 && Line("RestartButton") == null; i++) Do("wait 1");
+        Assert.NotNull(Line("RestartButton"));
+    }
 
     /// <summary>A relaunch keeps PlayerPrefs, as the phone does: they are saved on quit and read back.</summary>
     public static GameRun Relaunch(Action prepare = null)

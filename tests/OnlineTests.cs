@@ -24,13 +24,6 @@ public class OnlineTests
         return file;
     }
 
-    static void CrashRun(GameRun g)
-    {
-        g.Do("tap PlayButton", "wait 1", "tap StartButton");
-        for (int i = 0; i < 120 && g.Line("RestartMenu") == null; i++) g.Do("wait 1");
-        Assert.NotNull(g.Line("RestartMenu"));
-    }
-
     static int Count(string text, string part) => text.Split('\n').Count(l => l.Contains(part));
 
     [Fact]
@@ -72,7 +65,8 @@ public class OnlineTests
         Assert.Null(g.Line("LbFacebookLogin"));
 
         // After a run, Home brings the main menu back: the default name opens the nickname menu.
-        CrashRun(g);
+        g.Do("tap PlayButton", "wait 1", "tap StartButton");
+        g.WaitForRestartMenu();
         g.Do("tap HomeButton", "wait 2");
         Assert.Equal("CurrentNickname \"Current nickname: User" + PlayFabServer.LoggedIn.PlayFabId + "\"", g.Line("CurrentNickname"));
     }
@@ -91,7 +85,8 @@ public class OnlineTests
         Assert.Equal(ships * 100 / 5.0, PlayGamesPlatform.Achievements["ACHIEVEMENT_ID_UNLOCK_5_SHIPS"]);
         Assert.Equal(ships * 100 / 8.0, PlayGamesPlatform.Achievements["ACHIEVEMENT_ID_UNLOCK_8_SHIPS"]);
 
-        CrashRun(g);
+        g.Do("tap PlayButton", "wait 1", "tap StartButton");
+        g.WaitForRestartMenu();
         g.Do("wait 0.5");
         float record = VelnoLia.TunnelRush.GameManager.TouchMode.RecordDistance;
         Assert.True(record > 0);

@@ -14,12 +14,6 @@ using Xunit;
 
 public class StoreOptionsTests
 {
-    static void Crash(GameRun g)
-    {
-        for (int i = 0; i < 120 && g.Line("RestartButton") == null; i++) g.Do("wait 1");
-        Assert.NotNull(g.Line("RestartButton"));
-    }
-
     static T Field<T>(object o, string name)
     {
         return (T)o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(o);
@@ -127,7 +121,7 @@ public class StoreOptionsTests
     {
         var g = GameRun.Launch(() => { Chartboost.Fill = false; Advertisement.Result = ShowResult.Skipped; });
         g.Do("tap PlayButton", "wait 1", "tap StartButton");
-        Crash(g);
+        g.WaitForRestartMenu();
         g.Do("tap HomeButton", "wait 2");
         Assert.Empty(Advertisement.Shown);                  // the cooldown holds the interstitial back
         Assert.NotNull(g.Line("SpecialOfferButton"));
@@ -140,10 +134,10 @@ public class StoreOptionsTests
         Assert.Equal(new[] { "rewardedVideo", "rewardedVideo" }, Advertisement.Shown);
 
         g.Do("tap PlayButton", "wait 1", "tap StartButton");
-        Crash(g);
+        g.WaitForRestartMenu();
         g.Do("wait " + Math.Max(0, MyAdsManager.lastAdWatchedTime + 191 - Time.unscaledTime), "tap RestartButton", "wait 1");
         Assert.Equal("video", Advertisement.Shown.Last());
-        Crash(g);
+        g.WaitForRestartMenu();
         Advertisement.Fill = false;
         g.Do("tap HomeButton", "wait 2");
         Assert.Contains(Analytics.Events, e => e.name == "NoAd");
@@ -158,7 +152,7 @@ public class StoreOptionsTests
         GameRun.Relaunch();
         var g = GameRun.Relaunch();
         g.Do("tap PlayButton", "wait 1", "tap StartButton");
-        Crash(g);
+        g.WaitForRestartMenu();
         g.Do("wait " + Math.Max(0, 121 - Time.unscaledTime), "tap HomeButton", "wait 2");
         Assert.NotNull(g.Line("RateDialog"));
         g.Do("tap RateAppRate");

@@ -17,7 +17,7 @@ namespace VelnoLia.TunnelRush
         static readonly string[] ModeTitles = { "Touch Mode", "Gyro Mode", "Left Only Mode", "Right Only Mode", "Switch Mode", "Reverse Mode", "Hard Mode" };
         static readonly int[] ModeUnlocks = { 0, 0, 5000, 5000, 15000, 20000, 25000 };
 
-        static void BuildCanvas()
+        static void BuildCanvas(GameObject shieldBubble)
         {
             var gm = UnityEngine.Object.FindObjectOfType<GameManager>();
             var ships = UnityEngine.Object.FindObjectOfType<ShipsManager>();
@@ -52,7 +52,7 @@ namespace VelnoLia.TunnelRush
             BuildShop(menus, gm);
             BuildOptions(menus, gm);
             BuildPopups(menus, gm);
-            BuildHUD(menus, gm, tuto);
+            BuildHUD(menus, gm, tuto, shieldBubble);
 
             // The flying gem and gold icons of the counters, pooled under the canvas.
             var flying = NewUI("FlyingCurrency", canvas);
@@ -161,8 +161,6 @@ namespace VelnoLia.TunnelRush
             offer.onClick.AddListener(offerScript.btn_clicked);
             offer.gameObject.AddComponent<PingPongScale>();
             EventsManager.AddListner(EventsManager.Events.ShowingMainMenu, () => offerScript.Display(1f));
-
-            NewButton("RemoveAdsMainButton", main, "No ads", null);
         }
 
         static void BuildLeaderboards(Transform main, TutoManager tuto)
@@ -294,11 +292,7 @@ namespace VelnoLia.TunnelRush
             for (int i = 0; i < packs.Length; i++)
                 NewStoreButton(buyer, "BuyGems" + packs[i], c, packs[i] + " gems", buys[i], "txtGems_" + packs[i], "btnGem_" + packs[i]);
             NewStoreButton(buyer, "RemoveAdsButton", c, "Remove ads", buyer.BuyRemoveAds, "txtRemoveAds1", "btnRemoveAds1");
-            var mainRemoveAds = menus.Find("MainMenu/RemoveAdsMainButton").GetComponent<Button>();
-            mainRemoveAds.onClick.AddListener(buyer.BuyRemoveAds);
-            mainRemoveAds.interactable = false;
-            Set(buyer, "btnRemoveAds2", mainRemoveAds);
-            Set(buyer, "txtRemoveAds2", NewText("Price", mainRemoveAds.transform, "..."));
+            NewStoreButton(buyer, "RemoveAdsMainButton", menus.Find("MainMenu"), "No ads", buyer.BuyRemoveAds, "txtRemoveAds2", "btnRemoveAds2");
             NewButton("RetryStoreButton", c, "Reload prices", buyer.InitializePurchasing);
             // An iOS-only restore entry: DisableOnPlatform switches it off on Android.
             var restore = NewText("RestorePurchases", c, "Restore purchases");
@@ -393,7 +387,7 @@ namespace VelnoLia.TunnelRush
             Set(o, "creditsPanel", credits.gameObject);
         }
 
-        static void BuildHUD(Transform menus, GameManager gm, TutoManager tuto)
+        static void BuildHUD(Transform menus, GameManager gm, TutoManager tuto, GameObject shieldBubble)
         {
             var hud = NewUI("HUD", menus, typeof(CanvasGroup), typeof(HUD), typeof(PowerUpsUI), typeof(InputsController));
             hud.GetComponent<CanvasGroup>().alpha = 0f;
@@ -409,6 +403,8 @@ namespace VelnoLia.TunnelRush
             NewText("Record", speed, "");
             Set(pw, "PB_SlowMotion", NewPowerUp("Button_SlowMotion", hud, "SlowMotionCount", pw.SlowMoClick));
             Set(pw, "PB_Shield", NewPowerUp("Button_Shield", hud, "ShieldCount", pw.ShieldClick));
+            // The shield bubble is a world object around the ship.
+            Set(pw, "shieldBubble", shieldBubble);
             NewImage("LeftArrow", hud);
             NewImage("RightArrow", hud);
 
@@ -451,7 +447,7 @@ namespace VelnoLia.TunnelRush
 
         // ---- small UI helpers
 
-        static RectTransform NewUI(string name, Transform parent, params Type[] components)
+        internal static RectTransform NewUI(string name, Transform parent, params Type[] components)
         {
             var go = new GameObject(name, typeof(RectTransform));
             go.transform.SetParent(parent, false);

@@ -11,16 +11,16 @@ namespace VelnoLia.TunnelRush
 
         public static void Build()
         {
-            var canvas = UI("Canvas", null, typeof(Canvas)).transform;
-            var splash = UI("SplashLoading", canvas, typeof(SplashLoading)).GetComponent<SplashLoading>();
-            UI("Logo", splash.transform, typeof(Image)).GetComponent<Image>().sprite = Sprite.Blank("Logo");
+            var canvas = GameScene.NewUI("Canvas", null, typeof(Canvas)).transform;
+            var splash = GameScene.NewUI("SplashLoading", canvas, typeof(SplashLoading)).GetComponent<SplashLoading>();
+            GameScene.NewUI("Logo", splash.transform, typeof(Image)).GetComponent<Image>().sprite = Sprite.Blank("Logo");
 
-            var bar = UI("ProgressBar", splash.transform, typeof(ProgressBarFilled)).GetComponent<ProgressBarFilled>();
-            UI("Background", bar.transform, typeof(Image)).GetComponent<Image>().sprite = Sprite.Blank("BarBackground");
-            var fill = UI("Fill", bar.transform, typeof(Image)).GetComponent<Image>();
+            var bar = GameScene.NewUI("ProgressBar", splash.transform, typeof(ProgressBarFilled)).GetComponent<ProgressBarFilled>();
+            GameScene.NewUI("Background", bar.transform, typeof(Image)).GetComponent<Image>().sprite = Sprite.Blank("BarBackground");
+            var fill = GameScene.NewUI("Fill", bar.transform, typeof(Image)).GetComponent<Image>();
             fill.sprite = Sprite.Blank("BarFill");
             fill.fillAmount = 0f;
-            var text = UI("Text", bar.transform, typeof(Text)).GetComponent<Text>();
+            var text = GameScene.NewUI("Text", bar.transform, typeof(Text)).GetComponent<Text>();
             text.text = "Loading 0%";
             bar.textFormat = "Loading {0}%";
             GameScene.Set(bar, "text", text);
@@ -29,17 +29,12 @@ namespace VelnoLia.TunnelRush
             GameScene.Set(bar, "maxValue", 100f);
 
             // Covers the frames of the resolution change; off until SplashLoading needs it.
-            var black = UI("BlackScreen", canvas, typeof(Image));
+            var black = GameScene.NewUI("BlackScreen", canvas, typeof(Image)).gameObject;
             black.GetComponent<Image>().color = Color.black;
             black.SetActive(false);
 
             GameScene.Set(splash, "pb", bar);
             GameScene.Set(splash, "blackScreen", black);
-        }
-
-        static GameObject UI(string name, Transform parent, System.Type component)
-        {
-            return GameScene.Make(name, parent, typeof(RectTransform), component);
         }
     }
 }

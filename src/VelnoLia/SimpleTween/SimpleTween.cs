@@ -125,7 +125,7 @@ namespace VelnoLia.SimpleTween
             // Callbacks may add or remove tweens, so step over a copy.
             foreach (Tween tween in tweens.ToArray())
             {
-                if (tweens.Contains(tween) && tween.Step(dt))
+                if (!tween.IsComplete && tween.Step(dt))
                 {
                     tweens.Remove(tween);
                     tween.Complete();
