@@ -5,7 +5,7 @@ namespace AmplifyBloom
 {
     public enum UpscaleQualityEnum { Realistic, Natural }
     public enum PrecisionModes { Low, High }
-    public enum MainThresholdSizeEnum { Full, Half, Quarter }
+    public enum MainThresholdSizeEnum { Full, Quarter }
 
     public class AmplifyBloomEffect : MonoBehaviour
     {

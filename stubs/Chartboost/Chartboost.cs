@@ -17,7 +17,7 @@ namespace ChartboostSDK
     public static class Chartboost
     {
         // Ad fill: ADS_FILL=0 turns it off; tests set it directly.
-        public static bool Fill = Environment.GetEnvironmentVariable("ADS_FILL") != "0";
+        public static bool Fill;
         // Ads shown, in order, as "interstitial Default" or "rewarded Crosspromo1".
         public static readonly List<string> Shown = new List<string>();
         public const int Reward = 1;
@@ -25,9 +25,11 @@ namespace ChartboostSDK
 
         public static event Action<CBLocation, int> didCompleteRewardedVideo;
 
-        static Chartboost()
+        static Chartboost() { Host.OnReset(Reset); Reset(); }
+        static void Reset()
         {
-            Host.OnReset(() => { Fill = Environment.GetEnvironmentVariable("ADS_FILL") != "0"; Shown.Clear(); interstitials.Clear(); rewarded.Clear(); didCompleteRewardedVideo = null; });
+            Fill = Environment.GetEnvironmentVariable("ADS_FILL") != "0";
+            Shown.Clear(); interstitials.Clear(); rewarded.Clear(); didCompleteRewardedVideo = null;
         }
 
         public static void cacheInterstitial(CBLocation location) => Host.Later(() => { if (Fill) interstitials.Add(location); });

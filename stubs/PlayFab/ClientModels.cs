@@ -12,7 +12,7 @@ namespace PlayFab.ClientModels
         public GetPlayerCombinedInfoRequestParams InfoRequestParameters;
     }
     public class LoginResult { public string PlayFabId; public bool NewlyCreated; public GetPlayerCombinedInfoResultPayload InfoResultPayload; }
-    public class UserAccountInfo { public string PlayFabId; public UserTitleInfo TitleInfo; public UserFacebookInfo FacebookInfo; }
+    public class UserAccountInfo { public string PlayFabId; public UserTitleInfo TitleInfo; }
     public class UserTitleInfo { public string DisplayName; }
     public class UserFacebookInfo { public string FacebookId; }
     public class StatisticValue { public string StatisticName; public int Value; }

@@ -15,7 +15,6 @@ namespace PlayFab
 {
     public enum PlayFabErrorCode
     {
-        Success = 0,
         InvalidParams = 1000,
         AccountNotFound = 1001,
         AccountAlreadyLinked = 1011,
@@ -131,8 +130,7 @@ namespace PlayFab
                 GetPlayerCombinedInfoRequestParams info = request.InfoRequestParameters ?? new GetPlayerCombinedInfoRequestParams();
                 return new LoginResult { PlayFabId = p.PlayFabId, NewlyCreated = created, InfoResultPayload = new GetPlayerCombinedInfoResultPayload {
                     AccountInfo = !info.GetUserAccountInfo ? null : new UserAccountInfo { PlayFabId = p.PlayFabId,
-                        TitleInfo = new UserTitleInfo { DisplayName = p.DisplayName },
-                        FacebookInfo = p.FacebookId == null ? null : new UserFacebookInfo { FacebookId = p.FacebookId } },
+                        TitleInfo = new UserTitleInfo { DisplayName = p.DisplayName } },
                     PlayerStatistics = !info.GetPlayerStatistics ? null
                         : p.Statistics.Select(s => new StatisticValue { StatisticName = s.Key, Value = s.Value }).ToList() } };
             }, false);

@@ -11,16 +11,20 @@ namespace UnityEngine.Advertisements
     public static class Advertisement
     {
         // Ad fill: ADS_FILL=0 turns it off; tests set it directly.
-        public static bool Fill = Environment.GetEnvironmentVariable("ADS_FILL") != "0";
+        public static bool Fill;
         // How a shown ad ends (tests may make the user skip it).
-        public static ShowResult Result = ShowResult.Finished;
+        public static ShowResult Result;
         // Placements shown, in order.
         public static readonly List<string> Shown = new List<string>();
         static bool initialized, started;
 
-        static Advertisement()
+        static Advertisement() { Host.OnReset(Reset); Reset(); }
+        static void Reset()
         {
-            Host.OnReset(() => { Fill = Environment.GetEnvironmentVariable("ADS_FILL") != "0"; Result = ShowResult.Finished; Shown.Clear(); initialized = started = false; });
+            Fill = Environment.GetEnvironmentVariable("ADS_FILL") != "0";
+            Result = ShowResult.Finished;
+            Shown.Clear();
+            initialized = started = false;
         }
 
         public static bool isSupported => true;

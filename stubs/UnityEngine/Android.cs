@@ -9,7 +9,7 @@ namespace UnityEngine
         public AndroidJavaException(string message) : base(message) { }
     }
 
-    public class AndroidJavaObject : IDisposable
+    public class AndroidJavaObject
     {
         readonly string className;
         object data;
@@ -20,7 +20,6 @@ namespace UnityEngine
         public T Call<T>(string methodName, params object[] args) { return (T)Answer("method", methodName, args); }
         public T Get<T>(string fieldName) { return (T)Answer("field", fieldName, null); }
         public T GetStatic<T>(string fieldName) { return (T)Answer("static field", fieldName, null); }
-        public void Dispose() { }
 
         object Answer(string kind, string member, object[] args)
         {

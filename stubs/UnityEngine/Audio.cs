@@ -8,13 +8,12 @@ namespace UnityEngine
     {
         AudioClip() { }
         public int samples { get; private set; }
-        public int channels { get; private set; }
         public int frequency { get; private set; }
         public float length { get { return (float)samples / frequency; } }
 
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
         {
-            return new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency };
+            return new AudioClip { name = name, samples = lengthSamples, frequency = frequency };
         }
     }
 
@@ -22,22 +21,14 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public bool loop;
-        public bool mute;
         [SerializeField] float m_Volume = 1;
         [SerializeField] float m_Pitch = 1;
         bool playing, paused;
-        double position, stamp, oneShotEnd;
+        double position, stamp;
 
         public float volume { get { return m_Volume; } set { m_Volume = Mathf.Clamp01(value); } }
         public float pitch { get { return m_Pitch; } set { Advance(); m_Pitch = value; } }
-        public bool isPlaying { get { Advance(); return playing && !paused || Time.unscaledTime < oneShotEnd; } }
-
-        // The playback position in seconds of the clip.
-        public float time
-        {
-            get { Advance(); return (float)position; }
-            set { Advance(); position = value; }
-        }
+        public bool isPlaying { get { Advance(); return playing && !paused; } }
 
         // Brings the position up to now: a clip that is not looped ends after its length, and a
         // source that was disabled or deactivated has stopped.
@@ -73,16 +64,9 @@ namespace UnityEngine
             playing = true; paused = false;
         }
 
-        public void PlayOneShot(AudioClip clip, float volumeScale = 1)
-        {
-            Advance();
-            if (clip == null || !Usable()) return;
-            oneShotEnd = Math.Max(oneShotEnd, Time.unscaledTime + clip.length / Math.Abs(m_Pitch));
-        }
-
         public void Pause() { Advance(); if (playing) paused = true; }
         public void UnPause() { Advance(); paused = false; }
-        public void Stop() { playing = paused = false; position = 0; oneShotEnd = 0; }
+        public void Stop() { playing = paused = false; position = 0; }
     }
 }
 

@@ -57,9 +57,9 @@ namespace UnityEngine
             return c;
         }
 
-        internal static void Stop(MonoBehaviour b, IEnumerator routine)
+        internal static void Stop(MonoBehaviour b)
         {
-            foreach (var c in all) if (c.owner == b && (routine == null || c.routine == routine)) c.done = true;
+            foreach (var c in all) if (c.owner == b) c.done = true;
         }
 
         static void Step(Coroutine c)

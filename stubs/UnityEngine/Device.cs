@@ -21,11 +21,11 @@ namespace UnityEngine
         public static float deltaTime => inFixed ? fixedDeltaTime : dt;
         public static float unscaledTime => (float)ut;
         public static float unscaledDeltaTime => udt;
-        public static float realtimeSinceStartup => (float)ut;
-        public static float timeScale { get; set; } = 1;
-        public static float fixedDeltaTime { get; set; } = 0.02f;
+        public static float timeScale { get; set; }
+        public static float fixedDeltaTime { get; set; }
         public static int frameCount { get; internal set; }
 
+        static Time() { Reset(); }
         internal static void Reset()
         {
             t = ft = ut = 0; dt = udt = 0; inFixed = false;
@@ -33,16 +33,13 @@ namespace UnityEngine
         }
     }
 
-    public enum RuntimePlatform { IPhonePlayer = 8, Android = 11 }
-    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+    public enum NetworkReachability { NotReachable, ReachableViaLocalAreaNetwork }
 
     public static class Application
     {
         public static bool isMobilePlatform => true;
-        public static RuntimePlatform platform => RuntimePlatform.Android;
         public static string identifier => "com.example.game";
-        public static string version => "1.0";
-        public static int targetFrameRate { get; set; } = -1;
+        public static int targetFrameRate { get; set; }
         public static NetworkReachability internetReachability =>
             Host.InternetReachable ? NetworkReachability.ReachableViaLocalAreaNetwork : NetworkReachability.NotReachable;
 
@@ -51,6 +48,9 @@ namespace UnityEngine
             Host.OpenedUrls.Add(url);
             Host.Print("OpenURL " + url);
         }
+
+        static Application() { Reset(); }
+        internal static void Reset() { targetFrameRate = -1; }
     }
 
     public static class SleepTimeout
@@ -61,10 +61,12 @@ namespace UnityEngine
 
     public static class Screen
     {
-        public static int width { get; private set; } = 1080;
-        public static int height { get; private set; } = 1920;
-        public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
+        public static int width { get; private set; }
+        public static int height { get; private set; }
+        public static int sleepTimeout { get; set; }
         public static void SetResolution(int width, int height, bool fullscreen) { Screen.width = width; Screen.height = height; }
+
+        static Screen() { Reset(); }
         internal static void Reset() { width = 1080; height = 1920; sleepTimeout = SleepTimeout.SystemSetting; }
     }
 
@@ -72,9 +74,11 @@ namespace UnityEngine
     public static class Input
     {
         internal static readonly HashSet<string> down = new HashSet<string>(), pending = new HashSet<string>();
-        public static Vector3 acceleration { get; internal set; } = new Vector3(0, 0, -1);
+        public static Vector3 acceleration { get; internal set; }
         public static float GetAxis(string axisName) => 0f;
         public static bool GetButtonDown(string buttonName) => down.Contains(buttonName);
+
+        static Input() { Reset(); }
         internal static void Reset() { down.Clear(); pending.Clear(); acceleration = new Vector3(0, 0, -1); }
     }
 

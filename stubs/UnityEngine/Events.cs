@@ -31,7 +31,6 @@ namespace UnityEngine.Events
     public class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) { Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { Remove(call); }
         public void Invoke(T0 arg0) { foreach (UnityAction<T0> c in Current()) c(arg0); }
     }
 }
@@ -40,28 +39,14 @@ namespace UnityEngine.EventSystems
 {
     using UnityEngine.Events;
 
-    public enum EventTriggerType
-    {
-        PointerEnter, PointerExit, PointerDown, PointerUp, PointerClick, Drag, Drop, Scroll, UpdateSelected,
-        Select, Deselect, Move, InitializePotentialDrag, BeginDrag, EndDrag, Submit, Cancel
-    }
+    public enum EventTriggerType { PointerDown, PointerUp, PointerClick }
 
-    public class EventSystem : MonoBehaviour
-    {
-        public static EventSystem current { get; set; }
-        void OnEnable() { current = this; }
-    }
-
-    public class BaseEventData
-    {
-        public BaseEventData(EventSystem eventSystem = null) { }
-    }
+    public class BaseEventData { }
 
     public class PointerEventData : BaseEventData
     {
-        public enum InputButton { Left, Right, Middle }
+        public enum InputButton { Left }
         public InputButton button = InputButton.Left;
-        public PointerEventData(EventSystem eventSystem = null) : base(eventSystem) { }
     }
 
     public class EventTrigger : MonoBehaviour
@@ -85,6 +70,5 @@ namespace UnityEngine.EventSystems
 
         public virtual void OnPointerDown(PointerEventData eventData) { Execute(EventTriggerType.PointerDown, eventData); }
         public virtual void OnPointerUp(PointerEventData eventData) { Execute(EventTriggerType.PointerUp, eventData); }
-        public virtual void OnPointerClick(PointerEventData eventData) { Execute(EventTriggerType.PointerClick, eventData); }
     }
 }

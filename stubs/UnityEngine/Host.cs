@@ -25,16 +25,24 @@ namespace UnityEngine
 
         public static System.IO.TextWriter Output = Console.Out;
 
-        // ---- Device settings (Reset puts them back to the environment's values) ----
-        public static bool InternetReachable = true;
-        public static List<string> InstalledPackages = EnvPackages();
-        public static string PlayerPrefsPath = Environment.GetEnvironmentVariable("PLAYERPREFS");
+        // ---- Device settings (set from the environment at start; Reset puts them back) ----
+        public static bool InternetReachable;
+        public static List<string> InstalledPackages;
+        public static string PlayerPrefsPath;
         public static readonly List<string> OpenedUrls = new List<string>();
         public static string SceneName { get; private set; }
         public static bool HasQuit { get; private set; }
 
-        static List<string> EnvPackages() =>
-            (Environment.GetEnvironmentVariable("INSTALLED_PACKAGES") ?? "").Split(',').Select(p => p.Trim()).Where(p => p.Length > 0).ToList();
+        static Host() { ResetDevice(); }
+
+        static void ResetDevice()
+        {
+            InternetReachable = true;
+            InstalledPackages = (Environment.GetEnvironmentVariable("INSTALLED_PACKAGES") ?? "").Split(',')
+                .Select(p => p.Trim()).Where(p => p.Length > 0).ToList();
+            PlayerPrefsPath = Environment.GetEnvironmentVariable("PLAYERPREFS");
+            OpenedUrls.Clear();
+        }
 
         // ---- Scenes and layers ----
         static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
@@ -146,10 +154,13 @@ namespace UnityEngine
                 if (delayed[i].Value <= Time.t + 1e-6) { doomed.Add(delayed[i].Key); delayed.RemoveAt(i--); }
             for (int i = 0; i < doomed.Count; i++) DestroyNow(doomed[i]);
             doomed.Clear();
+            // Destroyed objects leave the engine's lists here, once (the loops over those lists skip them meanwhile).
             if (purge)
             {
                 purge = false;
                 foreach (var l in new[] { all, updaters, fixers, lates, starts }) l.RemoveAll(b => b.destroyed);
+                Collider.all.RemoveAll(c => c.destroyed);
+                Camera.all.RemoveAll(c => c.destroyed);
             }
             Input.down.Clear();
         }
@@ -172,9 +183,15 @@ namespace UnityEngine
             }
         }
 
+        // Most frames have no Invoke pending: the check comes first, since the method below allocates its
+        // lambdas' closure on entry.
         static void RunInvokes()
         {
-            double now = Time.t + 1e-6;
+            if (invokes.Count > 0) RunInvokes(Time.t + 1e-6);
+        }
+
+        static void RunInvokes(double now)
+        {
             var due = invokes.FindAll(v => v.at <= now);
             if (due.Count == 0) return;
             invokes.RemoveAll(v => v.at <= now || v.b.destroyed);
@@ -197,13 +214,9 @@ namespace UnityEngine
             roots.Clear(); pending.Clear(); all.Clear(); updaters.Clear(); fixers.Clear(); lates.Clear(); starts.Clear();
             invokes.Clear(); loads.Clear(); doomed.Clear(); delayed.Clear(); Coroutines.all.Clear();
             lock (later) later.Clear();
-            Time.Reset(); Input.Reset(); Screen.Reset();
-            Application.targetFrameRate = -1;
-            InternetReachable = true;
-            InstalledPackages = EnvPackages();
-            PlayerPrefsPath = Environment.GetEnvironmentVariable("PLAYERPREFS");
+            Time.Reset(); Input.Reset(); Screen.Reset(); Application.Reset();
+            ResetDevice();
             PlayerPrefs.Forget();
-            OpenedUrls.Clear();
             SceneName = null;
             HasQuit = false;
             foreach (var r in resets.ToArray()) r();
@@ -327,7 +340,7 @@ namespace UnityEngine
         static void Deactivate(Behaviour b)
         {
             if (b.on_) Disable(b);
-            if (b is MonoBehaviour mb) Coroutines.Stop(mb, null);
+            if (b is MonoBehaviour mb) Coroutines.Stop(mb);
         }
 
         // After SetActive or SetParent: activeInHierarchy down the tree, then Awake/OnEnable or OnDisable

@@ -39,13 +39,10 @@ namespace UnityEngine
         }
 
         public static T Instantiate<T>(T original) where T : Object => Clone.Make(original, null, false, null, default);
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => Clone.Make(original, parent, false, null, default);
         public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object =>
             Clone.Make(original, parent, worldPositionStays, null, default);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object =>
             Clone.Make(original, null, true, position, rotation);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object =>
-            Clone.Make(original, parent, true, position, rotation);
 
         // Carried out at the end of the frame (or once the delay has passed), as Unity does.
         public static void Destroy(Object obj, float t = 0f) { if (obj) Host.QueueDestroy(obj, t); }
@@ -109,8 +106,6 @@ namespace UnityEngine
             Host.Refresh(this);
         }
 
-        public bool CompareTag(string t) => tag == t;
-
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
         public Component AddComponent(Type type)
         {
@@ -135,17 +130,6 @@ namespace UnityEngine
         {
             foreach (var c in components) if (c is T t) return t;
             return default;
-        }
-        public Component GetComponent(Type type)
-        {
-            foreach (var c in components) if (type.IsInstanceOfType(c)) return c;
-            return null;
-        }
-        public T[] GetComponents<T>()
-        {
-            var l = new List<T>();
-            foreach (var c in components) if (c is T t) l.Add(t);
-            return l.ToArray();
         }
 
         public T GetComponentInChildren<T>(bool includeInactive = false)
@@ -200,11 +184,7 @@ namespace UnityEngine
     {
         public GameObject gameObject { get; internal set; }
         public Transform transform => gameObject.transform;
-        public string tag { get => gameObject.tag; set => gameObject.tag = value; }
-        public bool CompareTag(string t) => gameObject.tag == t;
         public T GetComponent<T>() => gameObject.GetComponent<T>();
-        public Component GetComponent(Type type) => gameObject.GetComponent(type);
-        public T[] GetComponents<T>() => gameObject.GetComponents<T>();
         public T GetComponentInChildren<T>(bool includeInactive = false) => gameObject.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => gameObject.GetComponentsInChildren<T>(includeInactive);
         public T GetComponentInParent<T>() => gameObject.GetComponentInParent<T>();
@@ -236,12 +216,9 @@ namespace UnityEngine
     {
         public Coroutine StartCoroutine(IEnumerator routine) => Coroutines.Start(this, routine);
         public void StopCoroutine(Coroutine routine) { if (routine != null && routine.owner == this) routine.done = true; }
-        public void StopCoroutine(IEnumerator routine) => Coroutines.Stop(this, routine);
-        public void StopAllCoroutines() => Coroutines.Stop(this, null);
 
         public void Invoke(string methodName, float time) => Host.invokes.Add(new Host.Invocation { b = this, name = methodName, at = Time.t + time });
         public void CancelInvoke() => Host.invokes.RemoveAll(i => i.b == this);
-        public void CancelInvoke(string methodName) => Host.invokes.RemoveAll(i => i.b == this && i.name == methodName);
     }
 
     // Instantiate: the hierarchy is copied with every component; fields are copied as Unity serializes them

@@ -10,11 +10,8 @@ namespace UnityEngine
         static Collider() { Host.OnReset(() => all.Clear()); }
         public Collider() { all.Add(this); }
 
-        // Public fields so that Instantiate copies them with the rest of the component.
+        // A public field so that Instantiate copies it with the rest of the component.
         public bool enabled = true;
-        public bool isTrigger;
-
-        public virtual Bounds bounds => new Bounds(transform.position, Vector3.zero);
     }
 
     public class BoxCollider : Collider
@@ -31,33 +28,16 @@ namespace UnityEngine
             Vector3 s = Vector3.Scale(size, t.lossyScale) * 0.5f;
             half = new Vector3(Math.Abs(s.x), Math.Abs(s.y), Math.Abs(s.z));
         }
-
-        public override Bounds bounds
-        {
-            get
-            {
-                World(out Vector3 c, out Quaternion rot, out Vector3 h);
-                Vector3 ax = rot * new Vector3(h.x, 0, 0), ay = rot * new Vector3(0, h.y, 0), az = rot * new Vector3(0, 0, h.z);
-                Vector3 e = new Vector3(Math.Abs(ax.x) + Math.Abs(ay.x) + Math.Abs(az.x),
-                    Math.Abs(ax.y) + Math.Abs(ay.y) + Math.Abs(az.y), Math.Abs(ax.z) + Math.Abs(ay.z) + Math.Abs(az.z));
-                return new Bounds(c, e * 2);
-            }
-        }
     }
 
     public struct RaycastHit
     {
         public Collider collider;
-        public Vector3 point, normal;
         public float distance;
-        public Transform transform => collider != null ? collider.transform : null;
     }
 
     public struct LayerMask
     {
-        public int value;
-        public static implicit operator int(LayerMask m) => m.value;
-        public static implicit operator LayerMask(int v) => new LayerMask { value = v };
         public static int NameToLayer(string layerName) => Host.LayerOf(layerName);
     }
 
@@ -65,8 +45,6 @@ namespace UnityEngine
     {
         public const int IgnoreRaycastLayer = 1 << 2;
         public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
-        public const int AllLayers = ~0;
-        public static bool queriesHitTriggers = true;
 
         // Sweeps a sphere along the ray and reports the nearest enabled box collider of an active object it meets.
         // As in Unity, a collider the sphere already overlaps at the origin is not reported.
@@ -77,19 +55,17 @@ namespace UnityEngine
             Vector3 dir = direction.normalized;
             if (dir.sqrMagnitude == 0) return false;
             bool found = false;
-            Collider.all.RemoveAll(c => c == null);
             foreach (Collider col in Collider.all)
             {
                 var box = col as BoxCollider;
                 if (box == null || !box.enabled || !box.gameObject.activeInHierarchy) continue;
-                if ((layerMask & (1 << box.gameObject.layer)) == 0 || (box.isTrigger && !queriesHitTriggers)) continue;
+                if ((layerMask & (1 << box.gameObject.layer)) == 0) continue;
                 box.World(out Vector3 c, out Quaternion rot, out Vector3 h);
                 Quaternion inv = Quaternion.Inverse(rot);
-                if (Sweep(inv * (origin - c), inv * dir, radius, h, found ? hitInfo.distance : maxDistance, out float t, out Vector3 q))
+                if (Sweep(inv * (origin - c), inv * dir, radius, h, found ? hitInfo.distance : maxDistance, out float t))
                 {
                     found = true;
-                    Vector3 p = inv * (origin - c) + inv * dir * t;
-                    hitInfo = new RaycastHit { collider = box, distance = t, point = c + rot * q, normal = (rot * (p - q)).normalized };
+                    hitInfo = new RaycastHit { collider = box, distance = t };
                 }
             }
             return found;
@@ -98,10 +74,10 @@ namespace UnityEngine
         // Sphere of radius r moving from o along unit d, against the box [-h, h]: the first t in [0, max]
         // where the distance from the centre to the box falls to r. The distance is convex along the ray,
         // so its minimum is found by golden-section search and the touch time by bisection before it.
-        static bool Sweep(Vector3 o, Vector3 d, float r, Vector3 h, float max, out float t, out Vector3 q)
+        static bool Sweep(Vector3 o, Vector3 d, float r, Vector3 h, float max, out float t)
         {
-            t = 0; q = default(Vector3);
-            if (Gap(o, h, r, out q) <= 0) return false;
+            t = 0;
+            if (Gap(o, h, r) <= 0) return false;
             float t0 = 0, t1 = max;
             for (int i = 0; i < 3; i++)
             {
@@ -113,15 +89,15 @@ namespace UnityEngine
             }
             if (t0 > t1) return false;
             float lo = t0, hi = t1;
-            if (Gap(o + d * lo, h, r, out q) > 0)
+            if (Gap(o + d * lo, h, r) > 0)
             {
                 const float g = 0.618034f;
                 float x1 = hi - g * (hi - lo), x2 = lo + g * (hi - lo);
-                float f1 = Gap(o + d * x1, h, r, out q), f2 = Gap(o + d * x2, h, r, out q);
+                float f1 = Gap(o + d * x1, h, r), f2 = Gap(o + d * x2, h, r);
                 for (int i = 0; i < 60 && hi - lo > 1e-6f; i++)
                 {
-                    if (f1 < f2) { hi = x2; x2 = x1; f2 = f1; x1 = hi - g * (hi - lo); f1 = Gap(o + d * x1, h, r, out q); }
-                    else { lo = x1; x1 = x2; f1 = f2; x2 = lo + g * (hi - lo); f2 = Gap(o + d * x2, h, r, out q); }
+                    if (f1 < f2) { hi = x2; x2 = x1; f2 = f1; x1 = hi - g * (hi - lo); f1 = Gap(o + d * x1, h, r); }
+                    else { lo = x1; x1 = x2; f1 = f2; x2 = lo + g * (hi - lo); f2 = Gap(o + d * x2, h, r); }
                 }
                 float tm = f1 < f2 ? x1 : x2;
                 if (Math.Min(f1, f2) > 0) return false;
@@ -129,19 +105,18 @@ namespace UnityEngine
                 for (int i = 0; i < 40 && hi - lo > 1e-6f; i++)
                 {
                     float m = (lo + hi) / 2;
-                    if (Gap(o + d * m, h, r, out q) > 0) lo = m; else hi = m;
+                    if (Gap(o + d * m, h, r) > 0) lo = m; else hi = m;
                 }
                 t = hi;
             }
             else t = lo;
-            Gap(o + d * t, h, r, out q);
             return true;
         }
 
-        // Distance from p to the box [-h, h] minus r; q is the box's closest point.
-        static float Gap(Vector3 p, Vector3 h, float r, out Vector3 q)
+        // Distance from p to the box [-h, h] minus r.
+        static float Gap(Vector3 p, Vector3 h, float r)
         {
-            q = new Vector3(Mathf.Clamp(p.x, -h.x, h.x), Mathf.Clamp(p.y, -h.y, h.y), Mathf.Clamp(p.z, -h.z, h.z));
+            var q = new Vector3(Mathf.Clamp(p.x, -h.x, h.x), Mathf.Clamp(p.y, -h.y, h.y), Mathf.Clamp(p.z, -h.z, h.z));
             return (p - q).magnitude - r;
         }
     }

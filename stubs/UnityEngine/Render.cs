@@ -6,14 +6,11 @@ namespace UnityEngine
 {
     public class Camera : Behaviour
     {
-        static readonly List<Camera> all = new List<Camera>();
+        internal static readonly List<Camera> all = new List<Camera>();
         static Camera() { Host.OnReset(all.Clear); }
         public Camera() { all.Add(this); }
 
         public float fieldOfView = 60;
-        public float nearClipPlane = 0.3f;
-        public float farClipPlane = 1000;
-        public Color backgroundColor = new Color(0.192f, 0.302f, 0.475f, 0.02f);
         public float aspect { get { return (float)Screen.width / Screen.height; } }
 
         // The first enabled camera on an active object tagged "MainCamera".
@@ -21,9 +18,8 @@ namespace UnityEngine
         {
             get
             {
-                all.RemoveAll(c => c == null);
                 foreach (var c in all)
-                    if (c.enabled && c.gameObject.activeInHierarchy && c.gameObject.tag == "MainCamera") return c;
+                    if (!c.destroyed && c.enabled && c.gameObject.activeInHierarchy && c.gameObject.tag == "MainCamera") return c;
                 return null;
             }
         }
@@ -40,7 +36,6 @@ namespace UnityEngine
 
     public class Renderer : Component
     {
-        public bool enabled = true;
         [SerializeField] Material m_Material;
         Material instance;
 
@@ -89,10 +84,8 @@ namespace UnityEngine
         public static void SetGlobalVector(int nameID, Vector4 value) { vectors[nameID] = value; }
         public static void SetGlobalColor(int nameID, Color value) { colors[nameID] = value; }
         public static float GetGlobalFloat(int nameID) { float v; floats.TryGetValue(nameID, out v); return v; }
-        public static Vector4 GetGlobalVector(int nameID) { Vector4 v; vectors.TryGetValue(nameID, out v); return v; }
         public static Color GetGlobalColor(int nameID) { Color v; colors.TryGetValue(nameID, out v); return v; }
         public static float GetGlobalFloat(string name) { return GetGlobalFloat(PropertyToID(name)); }
-        public static Vector4 GetGlobalVector(string name) { return GetGlobalVector(PropertyToID(name)); }
         public static Color GetGlobalColor(string name) { return GetGlobalColor(PropertyToID(name)); }
     }
 
@@ -178,13 +171,14 @@ namespace UnityEngine
     public class Light : Behaviour
     {
         public Color color = Color.white;
-        public float intensity = 1;
     }
 
     public static class RenderSettings
     {
         public static bool fog;
-        public static float fogStartDistance, fogEndDistance = 300;
-        static RenderSettings() { Host.OnReset(() => { fog = false; fogStartDistance = 0; fogEndDistance = 300; }); }
+        public static float fogStartDistance, fogEndDistance;
+
+        static RenderSettings() { Host.OnReset(Reset); Reset(); }
+        static void Reset() { fog = false; fogStartDistance = 0; fogEndDistance = 300; }
     }
 }

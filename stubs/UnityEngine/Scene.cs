@@ -22,8 +22,5 @@ namespace UnityEngine.SceneManagement
             Host.loads.Add(op);
             return op;
         }
-
-        // As in Unity, the scene is replaced at the start of the next frame.
-        public static void LoadScene(string sceneName) => Host.Later(() => Host.LoadScene(sceneName));
     }
 }

@@ -4,13 +4,12 @@ using System.IO;
 
 namespace UnityEngine
 {
-    public class WWW : CustomYieldInstruction, IDisposable
+    public class WWW : CustomYieldInstruction
     {
         string path;
 
         public WWW(string url)
         {
-            this.url = url;
             Host.Later(() =>
             {
                 if (url.StartsWith("file://", StringComparison.OrdinalIgnoreCase))
@@ -24,11 +23,9 @@ namespace UnityEngine
             });
         }
 
-        public string url { get; private set; }
         public bool isDone { get; private set; }
         public string error { get; private set; }
         public byte[] bytes { get; private set; } = new byte[0];
-        public float progress { get { return isDone ? 1 : 0; } }
         public override bool keepWaiting { get { return !isDone; } }
 
         // A new texture from the data each time, named after the file; not an image: Unity's 8x8 placeholder.
@@ -41,7 +38,5 @@ namespace UnityEngine
                 return t;
             }
         }
-
-        public void Dispose() { }
     }
 }

@@ -5,10 +5,10 @@ using UnityEngine;
 
 namespace UnityEngine.Purchasing
 {
-    public enum ProductType { Consumable, NonConsumable, Subscription }
-    public enum InitializationFailureReason { PurchasingUnavailable, NoProductsAvailable, AppNotKnown }
-    public enum PurchaseProcessingResult { Complete, Pending }
-    public enum PurchaseFailureReason { PurchasingUnavailable, ExistingPurchasePending, ProductUnavailable, SignatureInvalid, UserCancelled, PaymentDeclined, DuplicateTransaction, Unknown }
+    public enum ProductType { Consumable, NonConsumable }
+    public enum InitializationFailureReason { }
+    public enum PurchaseProcessingResult { Complete }
+    public enum PurchaseFailureReason { ExistingPurchasePending, PaymentDeclined }
 
     public interface IPurchasingModule { }
     public interface IExtensionProvider { }
@@ -44,8 +44,7 @@ namespace UnityEngine.Purchasing
     {
         public string id { get; }
         public string storeSpecificId { get; }
-        public ProductType type { get; }
-        public ProductDefinition(string id, string storeSpecificId, ProductType type) { this.id = id; this.storeSpecificId = storeSpecificId; this.type = type; }
+        public ProductDefinition(string id, string storeSpecificId) { this.id = id; this.storeSpecificId = storeSpecificId; }
     }
 
     public class ProductMetadata
@@ -102,7 +101,7 @@ namespace UnityEngine.Purchasing
 
         public ConfigurationBuilder AddProduct(string id, ProductType type, IDs storeIDs)
         {
-            var d = new ProductDefinition(id, storeIDs == null ? id : storeIDs.For(GooglePlay.Name, id), type);
+            var d = new ProductDefinition(id, storeIDs == null ? id : storeIDs.For(GooglePlay.Name, id));
             products.Add(new Product(d, new ProductMetadata(StandardPurchasingModule.PlaceholderPrice, StandardPurchasingModule.PlaceholderCurrency)));
             return this;
         }
