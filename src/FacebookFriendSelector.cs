@@ -15,8 +15,8 @@ public class FacebookFriendSelector : MonoBehaviour
     GameObject allSelectedCheck;
     List<FacebookFriendSelectorButton> friendButtons;
     /// <summary>
-    /// Membership compares dictionary references, not friend ids. Entries leave only through
-    /// removeSelectedFriend.
+    /// Membership compares dictionary references, not friend ids. Entries leave through
+    /// removeSelectedFriend, and all of them when feedGrid rebuilds the grid.
     /// </summary>
     HashSet<Dictionary<string, object>> selectedFriends = new HashSet<Dictionary<string, object>>();
 
@@ -71,6 +71,7 @@ public class FacebookFriendSelector : MonoBehaviour
             // Destroyed buttons remain in the hierarchy until the end of this frame.
             Destroy(child.gameObject);
         }
+        selectedFriends.Clear();
 
         addFriendsList(FacebookManager.PlayingFriends);
 

@@ -13,8 +13,7 @@ public static class LeaderboardsManager
 	}
 
 	public static void ReportRecordDistance() {
-		// Each cast truncates the record toward zero, and the Progress setter then clamps it to
-		// 0..100 before storing.
+		// Each cast truncates the record toward zero before the Progress setter stores it.
 		Leaderboards.travel_distance_touch_mode.Progress = (int)VelnoLia.TunnelRush.GameManager.TouchMode.RecordDistance;
 		Leaderboards.travel_distance_gyro_mode.Progress = (int)VelnoLia.TunnelRush.GameManager.Gyromode.RecordDistance;
 		Leaderboards.travel_distance_left_mode.Progress = (int)VelnoLia.TunnelRush.GameManager.LeftMode.RecordDistance;
@@ -49,9 +48,7 @@ public static class LeaderboardsManager
 				// Only a higher value is stored, so a worse run never lowers the record; Report
 				// still runs so an earlier failed report gets another try.
 				if (value > this.Progress) {
-					// Clamping caps the stored value at 100, so a distance of 250 is stored and
-					// reported as 100.
-					PlayerPrefsManager.SetInt(Code, Mathf.Clamp(value, 0, 100));
+					PlayerPrefsManager.SetInt(Code, value);
 				}
 				this.Report();
 			}

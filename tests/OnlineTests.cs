@@ -90,7 +90,8 @@ public class OnlineTests
         g.Do("wait 0.5");
         float record = VelnoLia.TunnelRush.GameManager.TouchMode.RecordDistance;
         Assert.True(record > 0);
-        Assert.Equal(PlayerPrefs.GetInt("LEADERBOARD_ID_TOUCH_MODE"), PlayGamesPlatform.Scores["LEADERBOARD_ID_TOUCH_MODE"]);
+        Assert.Equal((int)record, PlayerPrefs.GetInt("LEADERBOARD_ID_TOUCH_MODE"));
+        Assert.Equal((int)record, PlayGamesPlatform.Scores["LEADERBOARD_ID_TOUCH_MODE"]);
         Assert.Equal(record / 5000 * 100, PlayGamesPlatform.Achievements["ACHIEVEMENT_ID_REACH_5000_METERS"], 3);
     }
 
@@ -136,6 +137,12 @@ public class OnlineTests
         g.Do("tap OptionsButton", "wait 1", "tap FBLogoutButton", "wait 1");
         Assert.False(FB.IsLoggedIn);
         Assert.NotNull(g.Line("OptionsFBLogin"));
+
+        // A new login brings new friend entries: each is asked once, and Select all clears the ticks.
+        g.Do("tap OptionsFBLogin", "wait 2", "tap OptionsCloseButton", "wait 1", "tap AskGemsButton", "wait 1", "tap SendRequestButton", "wait 0.5");
+        Assert.Equal(new[] { "100002", "100003", "100004" }, FB.Sent[5].To.OrderBy(i => i));
+        g.Do("tap AskGemsButton", "wait 1", "tap BtnSelectAll");
+        Assert.DoesNotContain("[x]", g.Show());
     }
 
     [Fact]
@@ -168,7 +175,7 @@ public class OnlineTests
         ach.Progress = 150; lb.Progress = 250; ach.Progress = -5; lb.Progress = 40;
         g.Do("wait 0.5");
         Assert.Equal(100f, ach.Progress);
-        Assert.Equal(100, lb.Progress);
+        Assert.Equal(250, lb.Progress);
         Assert.False(PlayGamesPlatform.Achievements.ContainsKey(ach.Code) || PlayGamesPlatform.Scores.ContainsKey(lb.Code));
 
         PlayGamesPlatform.PlayerName = "Ace Pilot";
@@ -177,11 +184,14 @@ public class OnlineTests
         Assert.Equal(1, Count(sent, "Reporting achievement [" + ach.Code));
         Assert.Equal(1, Count(sent, "Reporting leaderboard [" + lb.Code));
         Assert.Equal(100, PlayGamesPlatform.Achievements[ach.Code]);
-        Assert.Equal(100, PlayGamesPlatform.Scores[lb.Code]);
+        Assert.Equal(250, PlayGamesPlatform.Scores[lb.Code]);
 
-        sent = Sent(g, () => { ach.Progress = 100; lb.Progress = 100; ach.Progress = 120; lb.Progress = 300; });
+        sent = Sent(g, () => { ach.Progress = 100; lb.Progress = 250; ach.Progress = 120; });
         Assert.DoesNotContain("Reporting", sent);
         Assert.Equal(100f, PlayerPrefs.GetFloat(ach.ReportedCode));
+        sent = Sent(g, () => lb.Progress = 300);   // a better distance is reported as it is
+        Assert.Equal(1, Count(sent, "Reporting leaderboard [" + lb.Code));
+        Assert.Equal(300, PlayGamesPlatform.Scores[lb.Code]);
     }
 
     static string Sent(GameRun g, Action act)
