@@ -34,13 +34,22 @@ public class EconomyTests
     {
         var g = GameRun.Launch();
         g.Play();
-        bool flying = false, lagging = false;
-        for (int i = 0; i < 300 && CurrencyManager.getGold() == 250; i++)
+        // Each pickup flown through pays its value once: one gone while its spawner stays was collected.
+        var items = new List<(Interactable item, Transform spawner)>();
+        int gold = 250, gems = 20;
+        bool risen = false, flying = false, lagging = false;
+        for (int i = 0; i < 1500 && GameManager.CurrentState != GameManager.GameState.Dead; i++)
         {
+            items.AddRange(UnityEngine.Object.FindObjectsOfType<Interactable>().Where(p => !(p is SectionBreak) && !items.Any(x => ReferenceEquals(x.item, p))).Select(p => (p, p.transform.parent)));
             g.Do("wait 0.1");
-            if (CurrencyManager.getGold() > 250) { flying = Seen(g, "GoldUI(Clone)"); lagging = g.Line("GoldText") == "GoldText \"250\""; }
+            foreach (var x in items.Where(x => x.item == null && x.spawner != null))
+                if (x.item is GoldSprite coin) gold += coin.qte; else gems++;
+            items.RemoveAll(x => x.item == null);
+            if (!risen && (risen = CurrencyManager.getGold() > 250)) { flying = Seen(g, "GoldUI(Clone)"); lagging = g.Line("GoldText") == "GoldText \"250\""; }
         }
-        Assert.True(Pref("Gold") > 250);
+        Assert.True(gold > 250);
+        Assert.Equal(gold, Pref("Gold"));
+        Assert.Equal(gems, Pref("Spacegems", 20));
         Assert.True(flying, "gold icons fly to the counter");
         Assert.True(lagging, "the counter waits for the icons");
         g.Do("wait 1.5");

@@ -18,6 +18,7 @@ public sealed class GameRun
     public GameRun(Action prepare = null, bool wait = true)
     {
         NewProcess();
+        UnityEngine.Random.InitState(20170101);   // the same tunnel and rolls on every test launch
         Host.Output = output;
         Program.Register();
         if (prepare != null) prepare();

@@ -44,7 +44,10 @@ public class OnlineTests
     [Fact]
     public void J16_OnlineLeaderboards()
     {
-        var g = GameRun.Launch(() => { FB.AccountFile = Account; PlayFabServer.PlayersFile = Players; });
+        var g = GameRun.Launch(() => { FB.AccountFile = Account; PlayFabServer.PlayersFile = Players; Host.InternetReachable = false; });
+        Assert.NotNull(g.Line("LbPlayFabLogin"));   // launched offline: no PlayFab login yet
+        g.Do("online", "tap LbPlayFabLogin", "wait 2");
+        Assert.Null(g.Line("LbPlayFabLogin"));
         Func<string, PlayFabServer.Player> best = s => PlayFabServer.Players.Where(p => p.Statistics.ContainsKey(s)).OrderByDescending(p => p.Statistics[s]).First();
         string s0 = g.Show();
         Assert.Contains("Label \"Top 10\"", s0);
@@ -113,6 +116,7 @@ public class OnlineTests
     public void J19_Facebook()
     {
         var g = GameRun.Launch(() => FB.AccountFile = Account);
+        Assert.DoesNotContain("[x]", g.Do("tap AskGemsButton", "wait 1", "show", "tap RequestCloseButton", "wait 1"));   // no friend listed yet
         g.Do("tap OptionsButton", "wait 1", "tap OptionsFBLogin", "wait 2", "tap OptionsCloseButton", "wait 1", "tap OptionsButton", "wait 1");
         Assert.Equal("FBNameText \"Logged as:\\nAlex Moreau\"", g.Line("FBNameText"));
         g.Do("tap OptionsCloseButton", "wait 1", "tap LbInviteFriends", "tap SendGemsButton", "wait 0.5");

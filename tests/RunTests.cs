@@ -127,8 +127,28 @@ public class RunTests
         Assert.Contains(Blocks(), b => !blocks.Contains(b));
 
         // Past the obstacles to the section break.
-        GameRun.Find<PlayerControl>().isInvincible = true;
+        var player = GameRun.Find<PlayerControl>();
+        player.isInvincible = true;
         Assert.True(WaitFor(g, "InfoText \"Speed up!\"", 30f));
+        // Each of the next section breaks raises the speed once.
+        var rises = new List<double>();
+        for (int i = 0; i < 900 && rises.Count < 3; i++)
+        {
+            float m = player.SpeedMultiplier;
+            g.Do("wait 0.1");
+            if (player.SpeedMultiplier != m) rises.Add(Math.Round(player.SpeedMultiplier / m, 3));
+        }
+        Assert.Equal(new[] { 1.1, 1.1, 1.1 }, rises);
+    }
+
+    [Fact]
+    public void Tunnel_HasNoLaneFreeOfObstacles()
+    {
+        var g = GameRun.Launch();
+        g.Play();
+        GameRun.Find<PositionInTunnel>().transform.rotation = Quaternion.Euler(0f, 0f, 22.5f);   // between two 45° slots
+        for (int i = 0; i < 600 && GameManager.CurrentState != GameManager.GameState.Dead; i++) g.Do("wait 0.1");
+        Assert.Equal(GameManager.GameState.Dead, GameManager.CurrentState);
     }
 
     [Fact]
@@ -140,8 +160,11 @@ public class RunTests
         Assert.Equal(0f, Time.timeScale);
         Assert.Contains("PauseText \"PAUSED\"", g.Show());
         int d = Distance(g);
+        var bloom = GameRun.Find<AmplifyBloomEffect>();
+        float low = bloom.OverallIntensity = GameRun.Find<CustomBeatDetection>().minBloom;
         g.Do("wait 1");
         Assert.Equal(d, Distance(g));
+        Assert.Equal(low, bloom.OverallIntensity);   // no beat while paused
         g.Do("tap ResumeButton", "wait 1");
         Assert.DoesNotContain("PauseMenu", g.Show());
         Assert.True(Distance(g) > d);
@@ -189,14 +212,13 @@ public class RunTests
         Assert.Equal(6.5f, cbd.maxBloom);
         Assert.Equal(10f, GameManager.instance.baseStarburst);
         Assert.InRange(bloom.LensStarburstStrength, 9f, 10f);
-        // Beats: an energy peak raises the bloom to the preset's top, then it decays; a kick changes the colour.
-        Assert.Equal(cbd.minBloom, bloom.OverallIntensity);
-        GameRun.Find<BeatDetection>().Raise(BeatDetection.EventType.Energy);
-        Assert.Equal(cbd.maxBloom, bloom.OverallIntensity);
-        g.Do("wait 0.2");
-        Assert.InRange(bloom.OverallIntensity, cbd.minBloom, cbd.maxBloom - 0.1f);
+        // Beats of the music: each energy peak raises the bloom to the preset's top, then it decays; a kick changes the colour.
         Color emission = Shader.GetGlobalColor("_EmissionColor");
-        GameRun.Find<BeatDetection>().Raise(BeatDetection.EventType.Kick);
+        var seen = new List<float> { bloom.OverallIntensity };
+        for (int i = 0; i < 30; i++) { g.Do("wait 0.03"); seen.Add(bloom.OverallIntensity); }   // a second, frame by frame
+        Assert.InRange(Enumerable.Range(1, 30).Count(i => seen[i] > seen[i - 1]), 1, 2);      // 120 bpm
+        Assert.InRange(seen.Max(), cbd.maxBloom - 0.2f, cbd.maxBloom);
+        Assert.InRange(seen.Min(), cbd.minBloom, cbd.maxBloom - 1f);
         Assert.NotEqual(emission, Shader.GetGlobalColor("_EmissionColor"));
         Assert.Equal(Shader.GetGlobalColor("_EmissionColor"), GameRun.Find<Light>().color);
 

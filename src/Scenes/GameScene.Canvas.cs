@@ -141,7 +141,8 @@ namespace VelnoLia.TunnelRush
             NewScroll("FriendGrid", NewUI("GridMask", friendSel.transform), "FriendGridContent");
             NewText("Img_Loading", friendSel.transform, "Loading...");
             var all = NewButton("BtnSelectAll", friendSel.transform, "Select all", friendSel.SelectAllClicked);
-            NewText("Check", all.transform, "[x]");
+            // Hidden until FacebookFriendSelector shows it: every listed friend selected.
+            NewText("Check", all.transform, "[x]").gameObject.SetActive(false);
             NewButton("SendRequestButton", request.transform, "Send request", request.SendClicked);
             NewButton("RequestCloseButton", request.transform, "Close", request.Hide);
             request.gameObject.SetActive(false);

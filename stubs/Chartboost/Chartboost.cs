@@ -1,4 +1,5 @@
-// Stand-in for the Chartboost SDK (ChartboostSDK): ads are cached on a later frame while there is fill; showing one prints it.
+// Stand-in for the Chartboost SDK (ChartboostSDK): ads are cached on a later frame while there is fill; showing one prints it;
+// a rewarded video completes unless ADS_RESULT says it is skipped or failed.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -20,6 +21,8 @@ namespace ChartboostSDK
         public static bool Fill;
         // Ads shown, in order, as "interstitial Default" or "rewarded Crosspromo1".
         public static readonly List<string> Shown = new List<string>();
+        // How a rewarded video ends: ADS_RESULT=skipped or failed, else it completes.
+        static string result;
         public const int Reward = 1;
         static readonly HashSet<CBLocation> interstitials = new HashSet<CBLocation>(), rewarded = new HashSet<CBLocation>();
 
@@ -29,6 +32,7 @@ namespace ChartboostSDK
         static void Reset()
         {
             Fill = Environment.GetEnvironmentVariable("ADS_FILL") != "0";
+            result = Environment.GetEnvironmentVariable("ADS_RESULT");
             Shown.Clear(); interstitials.Clear(); rewarded.Clear(); didCompleteRewardedVideo = null;
         }
 
@@ -53,7 +57,8 @@ namespace ChartboostSDK
             cacheRewardedVideo(location); // auto-cache, the SDK's default
             Shown.Add("rewarded " + location);
             Host.Print("Chartboost: showing rewarded video at " + location);
-            Host.Later(() => didCompleteRewardedVideo?.Invoke(location, Reward));
+            if (result == "skipped" || result == "failed") Host.Print("Chartboost: rewarded video " + result + " at " + location);
+            else Host.Later(() => didCompleteRewardedVideo?.Invoke(location, Reward));
         }
 
         public static void removeAllCompleteRewardedVideoEvents() { didCompleteRewardedVideo = null; }

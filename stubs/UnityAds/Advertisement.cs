@@ -12,7 +12,7 @@ namespace UnityEngine.Advertisements
     {
         // Ad fill: ADS_FILL=0 turns it off; tests set it directly.
         public static bool Fill;
-        // How a shown ad ends (tests may make the user skip it).
+        // How a shown ad ends: ADS_RESULT=skipped or failed, else finished (tests may set it).
         public static ShowResult Result;
         // Placements shown, in order.
         public static readonly List<string> Shown = new List<string>();
@@ -22,7 +22,8 @@ namespace UnityEngine.Advertisements
         static void Reset()
         {
             Fill = Environment.GetEnvironmentVariable("ADS_FILL") != "0";
-            Result = ShowResult.Finished;
+            string result = Environment.GetEnvironmentVariable("ADS_RESULT");
+            Result = result == "skipped" ? ShowResult.Skipped : result == "failed" ? ShowResult.Failed : ShowResult.Finished;
             Shown.Clear();
             initialized = started = false;
         }

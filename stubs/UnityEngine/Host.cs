@@ -95,7 +95,8 @@ namespace UnityEngine
         }
 
         // One frame of 1/targetFrameRate s (1/60 while unset): Later actions, scene loads, Start, FixedUpdate
-        // steps, Update, coroutines and Invoke, LateUpdate, WaitForEndOfFrame, then Destroy.
+        // steps (each followed by the destroys due), Update, coroutines and Invoke, LateUpdate, WaitForEndOfFrame,
+        // then Destroy.
         public static void Frame()
         {
             double step = 1.0 / (Application.targetFrameRate > 0 ? Application.targetFrameRate : 60);
@@ -143,6 +144,7 @@ namespace UnityEngine
                 Time.inFixed = true;
                 Each(fixers, m => m.FixedUpdate);
                 Time.inFixed = false;
+                DestroyDue(Time.ft);   // as Unity's delayed calls after each fixed step: the next step finds them gone
             }
             Each(updaters, m => m.Update);
             Coroutines.Run(false);
@@ -150,10 +152,7 @@ namespace UnityEngine
             Each(lates, m => m.LateUpdate);
             Coroutines.Run(true);
 
-            for (int i = 0; i < delayed.Count; i++)
-                if (delayed[i].Value <= Time.t + 1e-6) { doomed.Add(delayed[i].Key); delayed.RemoveAt(i--); }
-            for (int i = 0; i < doomed.Count; i++) DestroyNow(doomed[i]);
-            doomed.Clear();
+            DestroyDue(Time.t);
             // Destroyed objects leave the engine's lists here, once (the loops over those lists skip them meanwhile).
             if (purge)
             {
@@ -163,6 +162,14 @@ namespace UnityEngine
                 Camera.all.RemoveAll(c => c.destroyed);
             }
             Input.down.Clear();
+        }
+
+        static void DestroyDue(double now)
+        {
+            for (int i = 0; i < delayed.Count; i++)
+                if (delayed[i].Value <= now + 1e-6) { doomed.Add(delayed[i].Key); delayed.RemoveAt(i--); }
+            for (int i = 0; i < doomed.Count; i++) DestroyNow(doomed[i]);
+            doomed.Clear();
         }
 
         // Frames for that long of real time.

@@ -56,6 +56,11 @@ namespace UnityEngine
                     case "wait":
                         if (Number(cmd, rest, out float secs)) Wait(secs);
                         break;
+                    case "sleep":
+                        if (Number(cmd, rest, out float real)) Sleep(real);
+                        break;
+                    case "offline": InternetReachable = false; break;
+                    case "online": InternetReachable = true; break;
                     case "background": Pause(true); break;
                     case "foreground": Pause(false); break;
                     case "show": Output.Write(Show()); break;
@@ -64,6 +69,19 @@ namespace UnityEngine
                 }
             }
             catch (Exception e) { LogException(e); }
+        }
+
+        // Frames at the frame rate in real time, so the phone's clock (DateTime.Now) moves with the game's.
+        static void Sleep(float seconds)
+        {
+            var clock = System.Diagnostics.Stopwatch.StartNew();
+            double start = Time.ut;
+            while (Time.ut - start < seconds - 1e-6 && !HasQuit)
+            {
+                Frame();
+                int ahead = (int)((Time.ut - start) * 1000 - clock.ElapsedMilliseconds);
+                if (ahead > 0) System.Threading.Thread.Sleep(ahead);
+            }
         }
 
         static void Tap(string path)

@@ -146,13 +146,14 @@ namespace UnityEngine
             string.Format(CultureInfo.InvariantCulture, "(x:{0:F2}, y:{1:F2}, width:{2:F2}, height:{3:F2})", x, y, width, height);
     }
 
-    // One generator with a fixed seed, reset by Host.Reset, so that runs repeat.
+    // One generator, seeded from the clock as each launch of Unity's is (Host.Reset seeds it anew); InitState
+    // sets a seed, so that runs repeat.
     public static class Random
     {
-        const int DefaultSeed = 20170101;
         static System.Random rng;
         static Random() { Host.OnReset(Reset); Reset(); }
-        static void Reset() { rng = new System.Random(DefaultSeed); }
+        static void Reset() { InitState(Environment.TickCount); }
+        public static void InitState(int seed) { rng = new System.Random(seed); }
 
         // [0..1], both ends included.
         public static float value => rng.Next(0, 0x1000001) / (float)0x1000000;
