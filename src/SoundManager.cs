@@ -38,20 +38,12 @@ namespace VelnoLia.TunnelRush
             }
         }
 
-        static bool Ready(string what)
-        {
-            if (instance == null)
-                Debug.LogWarning("SoundManager: no instance yet for " + what);
-            return instance != null;
-        }
-
         /// <summary>
         /// Plays the sound, cutting the same sound if it is still playing.
         /// </summary>
         public static void PlaySfx(string sfxName)
         {
-            if (Ready(sfxName))
-                instance.Play(sfxName, true);
+            instance.Play(sfxName, true);
         }
 
         /// <summary>
@@ -59,18 +51,12 @@ namespace VelnoLia.TunnelRush
         /// </summary>
         public static void PlaySfxUncut(string sfxName)
         {
-            if (Ready(sfxName))
-                instance.Play(sfxName, false);
+            instance.Play(sfxName, false);
         }
 
         void Play(string sfxName, bool cut)
         {
             GameObject prefab = System.Array.Find(soundPrefabs, p => p.name == sfxName);
-            if (prefab == null)
-            {
-                Debug.LogWarning("SoundManager: no sound named " + sfxName);
-                return;
-            }
             if (cut)
             {
                 foreach (KeyValuePair<AudioSource, string> pair in new List<KeyValuePair<AudioSource, string>>(playing))
@@ -93,8 +79,6 @@ namespace VelnoLia.TunnelRush
 
         public static void PlayMusic(int index)
         {
-            if (!Ready("music"))
-                return;
             instance.StopFade();
             instance.musicSource.clip = instance.songs[index];
             instance.musicSource.Play();
@@ -102,7 +86,7 @@ namespace VelnoLia.TunnelRush
 
         public static int SongsCount()
         {
-            return Ready("songs") ? instance.songs.Length : 0;
+            return instance.songs.Length;
         }
 
         /// <summary>
@@ -110,8 +94,6 @@ namespace VelnoLia.TunnelRush
         /// </summary>
         public static void PauseMusic(float fadeTime)
         {
-            if (!Ready("music"))
-                return;
             AudioSource music = instance.musicSource;
             instance.StopFade();
             instance.musicTween = SimpleTweener.AddTween(() => music.volume, x => music.volume = x, 0f, fadeTime)
@@ -120,8 +102,6 @@ namespace VelnoLia.TunnelRush
 
         public static void UnpauseMusic()
         {
-            if (!Ready("music"))
-                return;
             instance.StopFade();
             instance.musicSource.UnPause();
         }

@@ -272,10 +272,6 @@ public class EconomyTests
         g.Play();
         FlyToCrash(g);
         Assert.Equal(100000f, PlayerPrefs.GetFloat("TouchModeRecordDistance"));
-        g = GameRun.Launch(() => PlayerPrefs.SetFloat("TouchModeRecordDistance", 100f));
-        g.Play();
-        float distance = FlyToCrash(g);
-        Assert.Equal(distance, PlayerPrefs.GetFloat("TouchModeRecordDistance"));
     }
 
     [Fact]

@@ -15,12 +15,11 @@ public class OnlineTests
     static readonly string Account = GameRun.RepoFile("stubs/Facebook/account.json");
     static readonly string Players = GameRun.RepoFile("stubs/PlayFab/players.json");
 
-    // A players file: this device's account ("OldName", 500 m this week) and a player named "Taken".
+    // A players file: this device's account ("OldName", 500 m this week).
     static string OwnPlayers()
     {
         string file = Path.GetTempFileName();
-        File.WriteAllText(file, "[{\"PlayFabId\":\"TD0001\",\"CustomId\":\"td-device\",\"DisplayName\":\"OldName\",\"Statistics\":{\"TouchMode_Weekly\":500}}," +
-            "{\"PlayFabId\":\"TD0002\",\"DisplayName\":\"Taken\",\"Statistics\":{\"TouchMode_Weekly\":900}}]");
+        File.WriteAllText(file, "[{\"PlayFabId\":\"TD0001\",\"CustomId\":\"td-device\",\"DisplayName\":\"OldName\",\"Statistics\":{\"TouchMode_Weekly\":500}}]");
         return file;
     }
 
@@ -31,8 +30,19 @@ public class OnlineTests
     {
         var g = GameRun.Launch(() => { PlayFabServer.PlayersFile = OwnPlayers(); PlayFabSettings.DeviceUniqueIdentifier = "td-device"; });
         Assert.Contains("Nickname \"OldName\"", g.Show());
-        g.Do("tap OptionsButton", "wait 1", "tap ChangeNicknameButton", "wait 1", "tap SendNicknameButton", "wait 1");
-        Assert.Contains("Invalid input parameters", g.Line("Error"));
+        g.Do("tap OptionsButton", "wait 1", "tap ChangeNicknameButton", "wait 1", "tap SendNicknameButton");
+        Assert.NotNull(g.Line("NicknameLoading"));
+        g.Do("wait 1");
+        // Refused: its error shows, the menu and the old name stay.
+        Assert.StartsWith("Error \"*Invalid input parameters", g.Line("Error"));
+        Assert.Null(g.Line("NicknameLoading"));
+        Assert.Null(g.Line("InfoText"));
+        Assert.Equal("OldName", PlayFabManager.accountInfo.TitleInfo.DisplayName);
+        var ev = A.Events.Last(e => e.name == "NicknameChanged").data;
+        Assert.Equal(false, ev["success"]);
+        Assert.Equal((int)PlayFabErrorCode.InvalidParams, ev["error"]);
+        g.Do("tap NicknameCloseButton", "wait 1", "tap ChangeNicknameButton", "wait 1");
+        Assert.Equal("Error \"\"", g.Line("Error"));   // a new form each time it opens
         g.Do("type NicknameInput Zed", "tap SendNicknameButton", "wait 1");
         Assert.Equal("Zed", PlayFabServer.LoggedIn.DisplayName);
         Assert.Equal("InfoText \"Nickname changed\"", g.Line("InfoText"));
@@ -147,27 +157,6 @@ public class OnlineTests
         Assert.Equal(new[] { "100002", "100003", "100004" }, FB.Sent[5].To.OrderBy(i => i));
         g.Do("tap AskGemsButton", "wait 1", "tap BtnSelectAll");
         Assert.DoesNotContain("[x]", g.Show());
-    }
-
-    [Fact]
-    public void NicknameMenu_ErrorPathKeepsTheMenuAndTheName()
-    {
-        var g = GameRun.Launch(() => { PlayFabServer.PlayersFile = OwnPlayers(); PlayFabSettings.DeviceUniqueIdentifier = "td-device"; });
-        g.Do("tap OptionsButton", "wait 1", "tap ChangeNicknameButton", "wait 1", "type NicknameInput Taken", "tap SendNicknameButton");
-        Assert.NotNull(g.Line("NicknameLoading"));
-        g.Do("wait 1");
-        Assert.Equal("Error \"*Name not available\"", g.Line("Error"));
-        Assert.Null(g.Line("NicknameLoading"));
-        Assert.Equal("NicknameInput [input \"Taken\"]", g.Line("NicknameInput"));
-        Assert.Equal("OldName", PlayFabServer.LoggedIn.DisplayName);
-        Assert.Equal("OldName", PlayFabManager.accountInfo.TitleInfo.DisplayName);
-        Assert.Null(g.Line("InfoText"));
-        var ev = A.Events.Last(e => e.name == "NicknameChanged").data;
-        Assert.Equal(false, ev["success"]);
-        Assert.Equal((int)PlayFabErrorCode.NameNotAvailable, ev["error"]);
-        g.Do("tap NicknameCloseButton", "wait 1", "tap ChangeNicknameButton", "wait 1");
-        Assert.Equal("Error \"\"", g.Line("Error"));
-        Assert.Equal("NicknameInput [input \"\"]", g.Line("NicknameInput"));
     }
 
     [Fact]

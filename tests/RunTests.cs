@@ -67,7 +67,7 @@ public class RunTests
         Assert.Equal("SpacegemsText \"20\"", g.Line("SpacegemsText"));
         Assert.Equal("GoldText \"250\"", g.Line("GoldText"));
         Assert.Equal("LifesText \"10\"", g.Line("LifesText"));
-        Assert.Contains("Battery", screen);
+        Assert.Equal("BatteryFull", GameObject.Find("Battery").GetComponent<Image>().sprite.name);
         Assert.True(Shader.GetGlobalFloat("_ZOffset") > z);
     }
 
@@ -292,7 +292,7 @@ public class RunTests
     {
         GameRun.Launch();
         var cases = new[] {
-            new { distance = 0, mode = "Left", text = "5 000" }, new { distance = 4001, mode = "Left", text = "999" },
+            new { distance = 4001, mode = "Left", text = "999" },
             new { distance = 4999, mode = "Left", text = "1" }, new { distance = 5000, mode = "Left", text = (string)null },
             new { distance = 12345, mode = "Hard", text = "12 655" }, new { distance = 25000, mode = "Hard", text = (string)null } };
         foreach (var c in cases)

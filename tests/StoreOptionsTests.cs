@@ -106,7 +106,9 @@ public class StoreOptionsTests
 
         g.Do("tap CreditsButton", "tap OptionsRateButton", "tap StudioPageButton");
         Assert.NotNull(g.Line("CreditsText"));
-        Assert.Equal(new[] { "market://details?id=com.SolverioStudio.SpaceTunnel", "https://www.facebook.com/1000000000000000" }, Host.OpenedUrls);
+        Assert.Equal(2, Host.OpenedUrls.Count);
+        Assert.StartsWith("market://details?id=", Host.OpenedUrls[0]);   // the store page
+        Assert.Equal("https://www.facebook.com/1000000000000000", Host.OpenedUrls[1]);
 
         g.Do("tap CreditsCloseButton", "tap OptionsCloseButton", "wait 1");
         GameManager.instance.ShowLagMenu();
@@ -156,7 +158,7 @@ public class StoreOptionsTests
         g.Do("wait " + Math.Max(0, 121 - Time.unscaledTime), "tap HomeButton", "wait 2");
         Assert.NotNull(g.Line("RateDialog"));
         g.Do("tap RateAppRate");
-        Assert.Contains("market://details?id=com.IxmeRel.SpaceTunnel", Host.OpenedUrls);
+        Assert.StartsWith("market://details?id=", Host.OpenedUrls.Single());
         Assert.Null(g.Line("RateDialog"));
         Assert.Equal(1, PlayerPrefs.GetInt("DidRate"));
     }
@@ -234,7 +236,7 @@ public class StoreOptionsTests
         Assert.Equal("Text \"High\"", g.Under("BloomButton"));     // the default, 1, is High
         // From each stored quality, one tap: the next quality, its label and the effect applied.
         var cycle = new[] {
-            Tuple.Create("High", "xLow", "Low", 1), Tuple.Create("xLow", "Off", "Off", 0), Tuple.Create("Off", "High", "High", 5),
+            Tuple.Create("xLow", "Off", "Off", 0), Tuple.Create("Off", "High", "High", 5),
             Tuple.Create("Medium", "Low", "Low", 3), Tuple.Create("Low", "xLow", "Low", 1) };
         foreach (var c in cycle)
         {

@@ -381,7 +381,7 @@ namespace VelnoLia.TunnelRush
             NewText("CreditsText", credits, "A game made with Unity. Music and sounds by their authors.");
             var link = NewButton("CreditsLink", credits, "Music credits", null);
             var url = link.gameObject.AddComponent<ClickableLinkUrl>();
-            url.url = "https://freemusicarchive.org/";
+            url.url = "https://example.org/";
             link.onClick.AddListener(url.OnClick);
             NewButton("CreditsCloseButton", credits, "Close", () => credits.gameObject.SetActive(false));
             credits.gameObject.SetActive(false);

@@ -15,7 +15,6 @@ namespace AmplifyBloom
         public float OverallThreshold { get; set; } = 0.53f;
         public float OverallIntensity { get; set; } = 0.8f;
         public float LensStarburstStrength { get; set; } = 2f;
-        int downsample = 5;
-        public int BloomDownsampleCount { get => downsample; set => downsample = System.Math.Clamp(value, 1, 6); }
+        public int BloomDownsampleCount { get; set; } = 5;
     }
 }

@@ -53,8 +53,6 @@ namespace GooglePlayGames
         readonly PlayGamesLocalUser user = new PlayGamesLocalUser();
         public ILocalUser localUser => user;
 
-        public void Authenticate(ILocalUser user, Action<bool> callback) => Authenticate(callback);
-
         internal static void Authenticate(Action<bool> callback)
         {
             if (signedIn != null) { callback(true); return; }

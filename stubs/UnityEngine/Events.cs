@@ -43,11 +43,7 @@ namespace UnityEngine.EventSystems
 
     public class BaseEventData { }
 
-    public class PointerEventData : BaseEventData
-    {
-        public enum InputButton { Left }
-        public InputButton button = InputButton.Left;
-    }
+    public class PointerEventData : BaseEventData { }
 
     public class EventTrigger : MonoBehaviour
     {

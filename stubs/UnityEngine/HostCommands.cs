@@ -116,7 +116,7 @@ namespace UnityEngine
 
         static bool Usable(string cmd, string path, Selectable s)
         {
-            if (s.enabled && s.IsInteractable()) return true;
+            if (s.enabled && s.interactable) return true;
             Print(cmd + ": " + path + " is not interactable");
             return false;
         }
@@ -154,7 +154,7 @@ namespace UnityEngine
                 var text = g.GetComponent<Text>();
                 if (text != null && text.enabled) sb.Append(" \"").Append(text.text.Replace("\n", "\\n")).Append('"');
                 var b = g.GetComponent<Button>();
-                if (b != null) sb.Append(b.enabled && b.IsInteractable() ? " [button]" : " [button, disabled]");
+                if (b != null) sb.Append(b.enabled && b.interactable ? " [button]" : " [button, disabled]");
                 var t = g.GetComponent<Toggle>();
                 if (t != null) sb.Append(t.isOn ? " [toggle on]" : " [toggle off]");
                 var s = g.GetComponent<Slider>();

@@ -111,29 +111,6 @@ namespace UnityEngine
     public class Texture2D : Texture
     {
         public Texture2D(int width, int height) { this.width = width; this.height = height; }
-
-        // Takes the size from PNG or JPEG data; other data gives false and an 8x8 placeholder, as Unity.
-        public bool LoadImage(byte[] data)
-        {
-            int w = 0, h = 0;
-            if (data.Length >= 24 && data[0] == 0x89 && data[1] == 'P' && data[2] == 'N' && data[3] == 'G')
-            {
-                w = Big(data, 16, 4); h = Big(data, 20, 4);
-            }
-            else if (data.Length > 4 && data[0] == 0xFF && data[1] == 0xD8)
-            {
-                for (int i = 2; i + 9 < data.Length && data[i] == 0xFF; i += 2 + Big(data, i + 2, 2))
-                {
-                    int m = data[i + 1];
-                    if (m >= 0xC0 && m <= 0xCF && m != 0xC4 && m != 0xC8 && m != 0xCC) { h = Big(data, i + 5, 2); w = Big(data, i + 7, 2); break; }
-                }
-            }
-            bool ok = w > 0 && h > 0;
-            width = ok ? w : 8; height = ok ? h : 8;
-            return ok;
-        }
-
-        static int Big(byte[] d, int at, int n) { int v = 0; for (int i = 0; i < n; i++) v = v << 8 | d[at + i]; return v; }
     }
 
     // Blank and named: the scenes make them with Sprite.Blank(name).

@@ -20,35 +20,26 @@ namespace UnityEngine.SocialPlatforms
     public interface ISocialPlatform
     {
         ILocalUser localUser { get; }
-        void Authenticate(ILocalUser user, Action<bool> callback);
         void ReportScore(long score, string board, Action<bool> callback);
         void ReportProgress(string achievementID, double progress, Action<bool> callback);
         void ShowAchievementsUI();
         void ShowLeaderboardUI();
     }
 
-    // No account to sign in to on this device: authentication and reports answer false a frame later.
-    public class Local : ISocialPlatform
+    // No account to sign in to on this device: the user is never signed in; sign-in and reports answer false a
+    // frame later.
+    public class Local : ISocialPlatform, ILocalUser
     {
-        class User : ILocalUser
-        {
-            public Local platform;
-            public string userName { get { return ""; } }
-            public string id { get { return "0"; } }
-            public bool authenticated { get { return false; } }
-            public bool underage { get { return false; } }
-            public void Authenticate(Action<bool> callback) { platform.Authenticate(this, callback); }
-        }
-
-        readonly User user;
-        public Local() { user = new User { platform = this }; }
-        public ILocalUser localUser { get { return user; } }
-
-        public void Authenticate(ILocalUser user, Action<bool> callback) { Answer(callback); }
+        public ILocalUser localUser { get { return this; } }
+        public string userName { get { return ""; } }
+        public string id { get { return "0"; } }
+        public bool authenticated { get { return false; } }
+        public bool underage { get { return false; } }
+        public void Authenticate(Action<bool> callback) { Answer(callback); }
         public void ReportScore(long score, string board, Action<bool> callback) { Answer(callback); }
         public void ReportProgress(string achievementID, double progress, Action<bool> callback) { Answer(callback); }
-        public void ShowAchievementsUI() { Host.Print("Social: achievements need a signed-in user"); }
-        public void ShowLeaderboardUI() { Host.Print("Social: leaderboards need a signed-in user"); }
+        public void ShowAchievementsUI() { }
+        public void ShowLeaderboardUI() { }
 
         static void Answer(Action<bool> callback) { if (callback != null) Host.Later(() => callback(false)); }
     }

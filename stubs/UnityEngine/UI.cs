@@ -11,8 +11,6 @@ namespace UnityEngine
     {
         [SerializeField] float m_Alpha = 1;
         public float alpha { get { return m_Alpha; } set { m_Alpha = Mathf.Clamp01(value); } }
-        public bool interactable = true;
-        public bool blocksRaycasts = true;
     }
 }
 
@@ -46,18 +44,6 @@ namespace UnityEngine.UI
         public bool interactable = true;
 
         public virtual bool IsActive() { return isActiveAndEnabled; }
-
-        // As Unity: its own flag and every CanvasGroup on it or above it must allow interaction.
-        public virtual bool IsInteractable()
-        {
-            if (!interactable) return false;
-            for (var t = transform; t != null; t = t.parent)
-            {
-                var group = t.GetComponent<CanvasGroup>();
-                if (group != null && !group.interactable) return false;
-            }
-            return true;
-        }
     }
 
     public class Button : Selectable
@@ -70,7 +56,7 @@ namespace UnityEngine.UI
         // A click (the host's `tap`): calls onClick when the button is active and interactable.
         public virtual void OnPointerClick(PointerEventData eventData)
         {
-            if (eventData.button == PointerEventData.InputButton.Left && IsActive() && IsInteractable()) m_OnClick.Invoke();
+            if (IsActive() && interactable) m_OnClick.Invoke();
         }
     }
 
@@ -90,7 +76,7 @@ namespace UnityEngine.UI
         // A click (the host's `tap`): flips isOn when the toggle is active and interactable.
         public virtual void OnPointerClick(PointerEventData eventData)
         {
-            if (eventData.button == PointerEventData.InputButton.Left && IsActive() && IsInteractable()) isOn = !isOn;
+            if (IsActive() && interactable) isOn = !isOn;
         }
     }
 

@@ -15,7 +15,7 @@ namespace UnityEngine
                 if (url.StartsWith("file://", StringComparison.OrdinalIgnoreCase))
                 {
                     path = Uri.UnescapeDataString(url.Substring(7));
-                    try { bytes = File.ReadAllBytes(path); }
+                    try { File.ReadAllBytes(path); }
                     catch (Exception e) { error = "Couldn't open file " + path + ": " + e.Message; }
                 }
                 else error = "Cannot resolve destination host";
@@ -25,18 +25,12 @@ namespace UnityEngine
 
         public bool isDone { get; private set; }
         public string error { get; private set; }
-        public byte[] bytes { get; private set; } = new byte[0];
         public override bool keepWaiting { get { return !isDone; } }
 
-        // A new texture from the data each time, named after the file; not an image: Unity's 8x8 placeholder.
+        // A new blank texture each time, named after the file (nothing is drawn here).
         public Texture2D texture
         {
-            get
-            {
-                var t = new Texture2D(2, 2) { name = path != null ? Path.GetFileNameWithoutExtension(path) : "" };
-                t.LoadImage(bytes);
-                return t;
-            }
+            get { return new Texture2D(2, 2) { name = path != null ? Path.GetFileNameWithoutExtension(path) : "" }; }
         }
     }
 }

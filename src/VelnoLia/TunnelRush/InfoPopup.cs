@@ -19,7 +19,6 @@ namespace VelnoLia.TunnelRush
             // Stays active (GameManager finds it by type) but unseen until a message comes.
             canvasGroup = GetComponent<CanvasGroup>();
             canvasGroup.alpha = 0f;
-            canvasGroup.blocksRaycasts = false;
         }
 
         /// <summary>

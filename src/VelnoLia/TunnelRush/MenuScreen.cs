@@ -43,8 +43,6 @@ namespace VelnoLia.TunnelRush
             if (fadeTween != null)
                 SimpleTweener.RemoveTween(fadeTween);
 
-            // A screen that is going away takes no more clicks.
-            Group.interactable = Group.blocksRaycasts = alpha > 0f;
             fadeTween = SimpleTweener.AddTween(() => Group.alpha, x => Group.alpha = x, alpha, fadeTime);
             return fadeTween;
         }
