@@ -304,4 +304,45 @@ public class EconomyTests
         Assert.False(MyAdsManager.hasRewardedAd());
         Assert.Equal(noAd + 1, Analytics.Events.Count(e => e.name == "NoAd"));
     }
+
+    [Fact]
+    public void PaymentButton_OffersTheAdOnlyAtFiveGemsOrLessWithARewardedAdReady()
+    {
+        var g = GameRun.Launch();
+        g.Play();
+        FlyToCrash(g);
+        g.Do("wait 2");
+        Assert.Equal("Text \"5\"", g.Under("ContinueGems"));
+        Assert.True(Seen(g, "ContinueAd"));
+        // After a continue the price is 10: gems only.
+        g.Do("tap ContinueGems", "wait 0.5");
+        FlyToCrash(g);
+        g.Do("wait 2");
+        Assert.Equal("Text \"10\"", g.Under("ContinueGems"));
+        Assert.False(Seen(g, "ContinueAd"));
+        // A new run prices it at 5 again, but no rewarded ad is ready.
+        Advertisement.Fill = false;
+        Chartboost.Fill = false;
+        g.Do("tap RestartButton", "wait 1.5");
+        FlyToCrash(g);
+        g.Do("wait 2");
+        Assert.Equal("Text \"5\"", g.Under("ContinueGems"));
+        Assert.False(Seen(g, "ContinueAd"));
+    }
+
+    [Fact]
+    public void GameManager_RestartWithoutLivesShowsNoInterstitialButTheLivesPanel()
+    {
+        var g = GameRun.Launch(() => { PlayerPrefs.SetInt("LifesQte", 1); PlayerPrefsManager.SetDate("LastLifeGivenTime", DateTime.Now); });
+        // Past the interstitial cooldown (as in J8_AfterACrash_RestartAndHome).
+        g.Do("wait 100");
+        g.Play();
+        FlyToCrash(g);
+        Assert.Equal(0, LifesManager.GetQte());
+        g.Do("wait 2", "tap RestartButton", "wait 1");
+        Assert.Empty(Advertisement.Shown);
+        Assert.Empty(Chartboost.Shown);
+        Assert.True(Seen(g, "NoLifesText"));
+        Assert.Equal(GameManager.GameState.Dead, GameManager.CurrentState);
+    }
 }

@@ -333,4 +333,28 @@ public class RunTests
         Assert.Null(PoolsManager.instance.Spawn(icons.pooledPrefab, Vector3.zero, Quaternion.identity));
         Assert.Equal(size, icons.objects.Count);
     }
+
+    [Fact]
+    public void PlayerControl_SteersByMode()
+    {
+        var g = GameRun.Launch();
+        GameRun.Find<PlayerControl>().isInvincible = true;
+        // A new run in the mode, then half a second of one input: the sign of the player root's turn.
+        Func<GameManager.GameMode, string, int> steer = (mode, input) =>
+        {
+            GameManager.instance.TryMode(mode);
+            g.Do("wait 1.5");
+            float a = Angle();
+            g.Do(input.StartsWith("tilt") ? new[] { input, "wait 0.5", "tilt 0" } : new[] { "press " + input, "wait 0.5", "release " + input });
+            float turn = Turn(a, Angle());
+            return Math.Abs(turn) < 1f ? 0 : Math.Sign(turn);
+        };
+        var expected = new[] {
+            (GameManager.TouchMode, -1, 1), (GameManager.LeftMode, -1, -1), (GameManager.RightMode, 1, 1),
+            (GameManager.SwitchMode, 1, -1), (GameManager.ReverseMode, 1, -1), (GameManager.Gyromode, 0, 0) };
+        foreach (var (mode, left, right) in expected)
+            Assert.Equal((mode.modeName, left, right), (mode.modeName, steer(mode, "LeftZone"), steer(mode, "RightZone")));
+        Assert.Equal(1, steer(GameManager.Gyromode, "tilt 1"));
+        Assert.Equal(-1, steer(GameManager.Gyromode, "tilt -1"));
+    }
 }
