@@ -15,7 +15,7 @@ namespace UnityEngine
                 if (url.StartsWith("file://", StringComparison.OrdinalIgnoreCase))
                 {
                     path = Uri.UnescapeDataString(url.Substring(7));
-                    try { File.ReadAllBytes(path); }
+                    try { File.OpenRead(path).Dispose(); }
                     catch (Exception e) { error = "Couldn't open file " + path + ": " + e.Message; }
                 }
                 else error = "Cannot resolve destination host";
