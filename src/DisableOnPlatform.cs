@@ -18,8 +18,18 @@ public class DisableOnPlatform : MonoBehaviour
 	void Awake()
 	{
 	
-		// Deactivates the object whenever Android is ticked. The other flags are not read here.
-		if(Android)
+		// Only the flag of the platform this build is for is read.
+		bool disable = false;
+#if UNITY_WEBGL
+		disable = WebGL;
+#elif UNITY_WEBPLAYER
+		disable = WebPlayer;
+#elif UNITY_ANDROID
+		disable = Android;
+#elif UNITY_IOS
+		disable = iOS;
+#endif
+		if(disable)
 			gameObject.SetActive(false);
 	}
 

@@ -2,6 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
 using UnityEngine.Analytics;
+using Facebook.Unity;
 
 public class FacebookFriendSelectorButton : MonoBehaviour {
     [HideInInspector]
@@ -24,7 +25,10 @@ public class FacebookFriendSelectorButton : MonoBehaviour {
             return;
         
         // A missing name yields null, which string.Format renders as empty text.
-        transform.Find ("Name").GetComponent<Text> ().text = string.Format ("{0} {1}", (friend ["first_name"] as string), (friend ["last_name"] as string));
+        string firstName, lastName;
+        Utilities.TryGetValue(friend, "first_name", out firstName);
+        Utilities.TryGetValue(friend, "last_name", out lastName);
+        transform.Find ("Name").GetComponent<Text> ().text = string.Format ("{0} {1}", firstName, lastName);
         
         FacebookManager.GetFriendPicture (friend, pictureTexture => {
             if (pictureTexture != null) {

@@ -372,7 +372,7 @@ public class FacebookManager : MonoBehaviour {
             GraphUtil.LoadImgFromURL(pictureUrl, pictureTexture =>
             {
                 if (pictureTexture != null) {
-                    FriendImages.Add(friendId, pictureTexture);
+                    FriendImages[friendId] = pictureTexture;
                 }
                 // Failed loads are not cached, and the callback receives null.
                 callback (pictureTexture);

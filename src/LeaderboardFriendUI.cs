@@ -53,8 +53,11 @@ public class LeaderboardFriendUI : MonoBehaviour {
 		}
 
 		if (!isSelf) {
-			// Name fields that are missing or not strings format as empty through the as-casts.
-			transform.Find ("RealName").GetComponent<Text> ().text = string.Format("{0} {1}", FBFriend ["first_name"] as string, FBFriend ["last_name"] as string);
+			// Name fields that are missing or not strings format as empty.
+			string firstName, lastName;
+			Utilities.TryGetValue(FBFriend, "first_name", out firstName);
+			Utilities.TryGetValue(FBFriend, "last_name", out lastName);
+			transform.Find ("RealName").GetComponent<Text> ().text = string.Format("{0} {1}", firstName, lastName);
 			GetComponent<Image> ().color = defaultColor;
 
 			// The picture arrives asynchronously, and a null texture keeps the current image.

@@ -297,13 +297,13 @@ public class OptionsMenu : MonoBehaviour
 
     public void BloomClick()
     {
-        // Cycle order: High goes to xLow, Medium to Low, Low to xLow, xLow to Off, and anything
-        // else to High. Medium is reached only from the default.
+        // Cycle order: High goes to Medium, Medium to Low, Low to xLow, xLow to Off, and anything
+        // else to High.
         BloomManager.BloomQualities bloomQuality = (BloomManager.BloomQualities)PlayerPrefs.GetInt("BloomQuality", 1); //default is Medium
         BloomManager.BloomQualities newQuality;
         if (bloomQuality == BloomManager.BloomQualities.High)
         {
-            newQuality = BloomManager.BloomQualities.xLow;
+            newQuality = BloomManager.BloomQualities.Medium;
         }
         else if (bloomQuality == BloomManager.BloomQualities.Medium)
         {

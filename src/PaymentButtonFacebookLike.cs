@@ -54,7 +54,8 @@ public class PaymentButtonFacebookLike : MonoBehaviour
         }
 
         // Invoke looks up the method by name, so renaming OnPaymentSuccess stops the payment with
-        // no compile error. Pressing the button again queues another payment.
+        // no compile error. Pressing the button again replaces the queued payment.
+        CancelInvoke("OnPaymentSuccess");
         Invoke("OnPaymentSuccess", 2f);
     }
 

@@ -38,9 +38,8 @@ public class ProgressBarFilled : MonoBehaviour {
     }
 
     void refreshBar() {
-        // A maxValue of 0 makes the ratio NaN for 0/0 or infinity for a positive value divided by
-        // 0.
-        float ratio = currentValue / maxValue;
+        // A maxValue of 0 shows an empty bar.
+        float ratio = maxValue > 0 ? currentValue / maxValue : 0;
         if (text)
             text.text = string.Format(textFormat, ((int)currentValue).ToString());
 

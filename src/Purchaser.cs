@@ -10,11 +10,10 @@ using VelnoLia.TunnelRush;
 public class Purchaser : MonoBehaviour, IStoreListener
 {
     /// <summary>
-    /// Static, so the controller outlives this component; a second Purchaser sees it set and skips
-    /// initialization.
+    /// Kept per Purchaser, so a new shop initializes, shows its prices and gets the store's callbacks.
     /// </summary>
-    private static IStoreController m_StoreController;          // The Unity Purchasing system.
-    private static IExtensionProvider m_StoreExtensionProvider; // The store-specific Purchasing subsystems.
+    private IStoreController m_StoreController;          // The Unity Purchasing system.
+    private IExtensionProvider m_StoreExtensionProvider; // The store-specific Purchasing subsystems.
 
     //UI text prices
     [SerializeField] Text txtGems_100;
@@ -42,7 +41,7 @@ public class Purchaser : MonoBehaviour, IStoreListener
     private static string kProductIDRemoveAds = "remove_ads";
 
     /// <summary>
-    /// Initializes only once per process, because the controller is static.
+    /// Initializes once per Purchaser.
     /// </summary>
     void Start()
     {

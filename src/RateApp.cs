@@ -70,7 +70,7 @@ public class RateApp : MonoBehaviour
     {
         Analytics.CustomEvent("RateAppSelection", new Dictionary<string, object>
             {
-                { "CounterAppLaunched", PlayerPrefs.GetInt("CounterRateProposal") },
+                { "CounterAppLaunched", PlayerPrefs.GetInt("CounterAppLaunched") },
                 { "Selection", value }
             }
         );

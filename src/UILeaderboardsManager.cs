@@ -144,6 +144,8 @@ public class UILeaderboardsManager : MonoBehaviour {
         facebookLoginButton.SetActive(!FB.IsLoggedIn);
         inviteFriendsButton.SetActive(FB.IsLoggedIn);
         playfabLoginButton.SetActive(false);
+        // Hidden until a load started below shows it, so a view that makes no request has no spinner.
+        imgLoading.SetActive(false);
         // Without a mode the list is left empty and no request is made.
         if (GameManager.CurrentMode == null) { return; }
         txtGameMode.text = GameManager.CurrentMode.modeName;

@@ -41,7 +41,10 @@ public class VariablesUI : MonoBehaviour
     private void OnEnable()
     {
         // Start from the stored values so no coins fly for amounts gained while this UI was
-        // disabled.
+        // disabled. The icons in flight are counted from 0 again, as those that arrived while it
+        // was disabled were never counted off.
+        spawnedSpacegemUIQte = 0;
+        spawnedGoldUIQte = 0;
         displayedSpacegems = CurrencyManager.getSpacegems();
         spacegemsText.text = displayedSpacegems.ToString();
         displayedGold = CurrencyManager.getGold();

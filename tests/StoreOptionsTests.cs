@@ -93,9 +93,9 @@ public class StoreOptionsTests
         Assert.Equal(-80f, Volume("musicMixer"));
         Assert.Equal("PushToggle [toggle off]", g.Line("PushToggle"));
         Assert.False(OneSignal.Subscribed);
-        Assert.Equal((int)BloomManager.BloomQualities.xLow, PlayerPrefs.GetInt("BloomQuality"));
-        Assert.Equal(BloomManager.BloomQualities.xLow, BloomManager.instance.bloomQuality);
-        Assert.Equal("Text \"Low\"", g.Under("BloomButton"));
+        Assert.Equal((int)BloomManager.BloomQualities.Medium, PlayerPrefs.GetInt("BloomQuality"));
+        Assert.Equal(BloomManager.BloomQualities.Medium, BloomManager.instance.bloomQuality);
+        Assert.Equal("Text \"Medium\"", g.Under("BloomButton"));
         Assert.Equal("Text \"Low\"", g.Under("ViewDistanceButton"));
         Assert.Equal(350f, GameManager.LevelManager.tunnelLength);
         Assert.Equal(290f, RenderSettings.fogEndDistance);

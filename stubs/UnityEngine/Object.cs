@@ -219,6 +219,7 @@ namespace UnityEngine
 
         public void Invoke(string methodName, float time) => Host.invokes.Add(new Host.Invocation { b = this, name = methodName, at = Time.t + time });
         public void CancelInvoke() => Host.invokes.RemoveAll(i => i.b == this);
+        public void CancelInvoke(string methodName) => Host.invokes.RemoveAll(i => i.b == this && i.name == methodName);
     }
 
     // Instantiate: the hierarchy is copied with every component; fields are copied as Unity serializes them

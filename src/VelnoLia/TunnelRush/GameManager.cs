@@ -733,7 +733,7 @@ namespace VelnoLia.TunnelRush
       if (state != GameState.Playing)
         return;
 
-      AppAdvisory.VSGIF.Record.DORec();
+      AppAdvisory.VSGIF.Record.DOStop();
       Time.timeScale = 0f;
       state = GameState.Paused;
       SoundManager.PlaySfx ("ButtonInvalid");

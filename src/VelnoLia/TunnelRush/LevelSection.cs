@@ -127,8 +127,8 @@ namespace VelnoLia.TunnelRush
                 {
                     Material mat = meshes[i].GetComponent<Renderer>().material;
                     // Only materials whose main texture is named "Grid" are swapped; other
-                    // materials on the block keep their own look.
-                    if (mat.mainTexture.name == defaultTunnelTextureName)
+                    // materials on the block, and those without a main texture, keep their own look.
+                    if (mat.mainTexture != null && mat.mainTexture.name == defaultTunnelTextureName)
                     {
                         meshes[i].GetComponent<Renderer>().material = overrideMat;
                     }
