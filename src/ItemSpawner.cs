@@ -16,7 +16,7 @@ public class ItemSpawner : MonoBehaviour {
 	/// Parenting makes the item move with the spawner and get destroyed with it.
 	/// </summary>
 	public void Spawn(GameObject prefab){
-		GameObject itemSpawned = Instantiate (prefab, this.transform.position, this.transform.rotation) as GameObject;
+		GameObject itemSpawned = Instantiate (prefab, this.transform.position, this.transform.rotation);
 		itemSpawned.transform.SetParent (this.transform);
 	}
 }

@@ -51,7 +51,7 @@ public class PoolsManager : MonoBehaviour
     }
 
     GameObject poolInstantiate(Pool pool) {
-        GameObject poolGo = (GameObject)Instantiate(pool.pooledPrefab, pool.parent, false);
+        GameObject poolGo = Instantiate(pool.pooledPrefab, pool.parent, false);
         poolGo.SetActive(false);
         return poolGo;
     }
@@ -79,8 +79,7 @@ public class PoolsManager : MonoBehaviour
             // Callers get null here, and Spawn passes that null on to its caller.
             return null;
         }
-        GameObject obj = null;
-        obj = poolInstantiate(pool);
+        GameObject obj = poolInstantiate(pool);
         pool.objects.Add(obj);
         Debug.LogWarning("Expanding pool to " + pool.objects.Count + " for Prefab" + pool.pooledPrefab.name + ", maybe it's initial size is too small?");
         return obj;

@@ -534,11 +534,9 @@ namespace VelnoLia.TunnelRush
 
     public void HideCurrencies ()
     {
-      RectTransform varRect = variablesPanel.GetComponent<RectTransform>();
-
       SimpleTweener.AddTween(
           () => { return new Vector2(20f, 0f); }, 
-          x => { varRect.anchoredPosition = x; }, 
+          x => { variablesPanel.anchoredPosition = x; }, 
           new Vector2(20f, 60f), 
           0.5f)
           .Ease(Easing.EaseIn);

@@ -100,8 +100,7 @@ GameManager.instance.ShowCurrencies();
         public void Hide()
         {
             GameManager.instance.HideCurrencies();
-            RectTransform spdRect = speedPanel.GetComponent<RectTransform>();
-            SimpleTweener.AddTween(() => new Vector2(0f, 0f), x => spdRect.anchoredPosition = x, new Vector2(80f, 0f), 0.5f).Ease(Easing.EaseIn);
+            SimpleTweener.AddTween(() => new Vector2(0f, 0f), x => speedPanel.anchoredPosition = x, new Vector2(80f, 0f), 0.5f).Ease(Easing.EaseIn);
             SimpleTweener.AddTween(() => canvasGroup.alpha, x => canvasGroup.alpha = x, 0f, 0.5f).Ease(Easing.EaseIn);
         }
 
