@@ -95,7 +95,7 @@ public class OptionsMenu : MonoBehaviour
         float gyroS = PlayerPrefs.GetFloat("GyroSensitivity", 1.0f); //default is 1.0            
         VelnoLia.TunnelRush.GameManager.Player.accelerometerSensitivityMultiplier = gyroS;
 
-        BloomManager.BloomQualities bloomQuality = (BloomManager.BloomQualities)PlayerPrefs.GetInt("BloomQuality", 1); //default is Medium             
+        BloomManager.BloomQualities bloomQuality = (BloomManager.BloomQualities)PlayerPrefs.GetInt("BloomQuality", (int)BloomManager.BloomQualities.High); //default is High
         BloomManager.instance.bloomQuality = bloomQuality;
         BloomManager.instance.ApplyConfig();
 
@@ -162,7 +162,7 @@ public class OptionsMenu : MonoBehaviour
         // with the value already stored.
         pushToggle.isOn = pushActive;
 
-        BloomManager.BloomQualities bloomQuality = (BloomManager.BloomQualities) PlayerPrefs.GetInt("BloomQuality", 1); //default is Medium
+        BloomManager.BloomQualities bloomQuality = (BloomManager.BloomQualities) PlayerPrefs.GetInt("BloomQuality", (int)BloomManager.BloomQualities.High); //default is High
         if (bloomQuality == BloomManager.BloomQualities.High)
         {
             btn_Bloom.GetComponent<Image>().color = Color.green;
@@ -299,7 +299,7 @@ public class OptionsMenu : MonoBehaviour
     {
         // Cycle order: High goes to Medium, Medium to Low, Low to xLow, xLow to Off, and anything
         // else to High.
-        BloomManager.BloomQualities bloomQuality = (BloomManager.BloomQualities)PlayerPrefs.GetInt("BloomQuality", 1); //default is Medium
+        BloomManager.BloomQualities bloomQuality = (BloomManager.BloomQualities)PlayerPrefs.GetInt("BloomQuality", (int)BloomManager.BloomQualities.High); //default is High
         BloomManager.BloomQualities newQuality;
         if (bloomQuality == BloomManager.BloomQualities.High)
         {
@@ -333,18 +333,17 @@ public class OptionsMenu : MonoBehaviour
     }
 
     /// <summary>
-    /// Writes 0 directly, and RefreshUI shows that as Off. The event marks that the change came
-    /// from the lag menu.
+    /// Writes Off directly. The event marks that the change came from the lag menu.
     /// </summary>
     public void TurnOffBloom()
     {  
-        PlayerPrefsManager.SetInt("BloomQuality", 0);
+        PlayerPrefsManager.SetInt("BloomQuality", (int)BloomManager.BloomQualities.Off);
         RefreshUI();
         applyPrefs();
 
         Analytics.CustomEvent("OptionChanged", new Dictionary<string, object>
         {
-            { "BloomQuality", 0 },
+            { "BloomQuality", (int)BloomManager.BloomQualities.Off },
             { "FromLagMenu", true }
         });
     }

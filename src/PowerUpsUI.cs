@@ -48,7 +48,7 @@ public class PowerUpsUI : MonoBehaviour
     private void Update() {
         if(!GameManager.instance.isSlowMotion && PB_SlowMotion.CurrentValue < 100)
         {
-            PB_SlowMotion.CurrentValue += 33.333332f*Time.deltaTime;
+            PB_SlowMotion.CurrentValue += 100f / 3f * Time.deltaTime;
             // The exact comparison works because CurrentValue clamps the value to MaxValue; this
             // relies on MaxValue being 100.
             if(PB_SlowMotion.CurrentValue == PB_SlowMotion.MaxValue)
@@ -58,7 +58,7 @@ public class PowerUpsUI : MonoBehaviour
         }
         if(!GameManager.Player.isShielded && PB_Shield.CurrentValue < 100)
         {
-            PB_Shield.CurrentValue += 33.333332f * Time.deltaTime;
+            PB_Shield.CurrentValue += 100f / 3f * Time.deltaTime;
             if (PB_Shield.CurrentValue == PB_Shield.MaxValue)
             {
                 RestartShield();

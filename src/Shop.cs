@@ -103,9 +103,9 @@ public class Shop : MonoBehaviour {
     {
         if (CurrencyManager.removeGold(50))
         {
-            // Adds one to the stored count, clamped to 0 to Int32.MaxValue; 3 is the default when
-            // nothing is stored.
-            PlayerPrefsManager.AddInt("SlowMotionQty", 1, 0, Int32.MaxValue, 3);
+            // Adds one to the stored count, clamped to 0 to Int32.MaxValue, from the same default
+            // as PowerUpsUI when nothing is stored.
+            PlayerPrefsManager.AddInt("SlowMotionQty", 1, 0, Int32.MaxValue, PowerUpsUI.defaultSlowMotionQte);
             SoundManager.PlaySfx("PaymentSuccess");
             EventsManager.TriggerEvent(EventsManager.Events.PowerUpBought);
             Analytics.CustomEvent("ShopItemBought", new Dictionary<string, object>
@@ -122,7 +122,7 @@ public class Shop : MonoBehaviour {
     {
         if (CurrencyManager.removeGold(50))
         {
-            PlayerPrefsManager.AddInt("ShieldQty", 1, 0, Int32.MaxValue, 3);
+            PlayerPrefsManager.AddInt("ShieldQty", 1, 0, Int32.MaxValue, PowerUpsUI.defaultShieldQte);
             SoundManager.PlaySfx("PaymentSuccess");
             EventsManager.TriggerEvent(EventsManager.Events.PowerUpBought);
             Analytics.CustomEvent("ShopItemBought", new Dictionary<string, object>
