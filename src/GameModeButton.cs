@@ -91,11 +91,11 @@ public class GameModeButton : MonoBehaviour {
 			// A new scale tween starts only once the last one has finished, so repeated clicks
 			// don't stack tweens.
 			if (tween == null || tween.IsComplete) {
-				RectTransform spacegemsRect = GetComponent<RectTransform> ();
+				RectTransform buttonRect = GetComponent<RectTransform> ();
 
 				tween = SimpleTweener.AddTween<Vector3> (
-					() => { return spacegemsRect.localScale; },
-					(x) => { spacegemsRect.localScale = x; },
+					() => { return buttonRect.localScale; },
+					(x) => { buttonRect.localScale = x; },
 					0.9f * Vector3.one, 0.2f)
 				.Ease (Easing.EaseKick);
 			}

@@ -16,8 +16,8 @@ public class GoldSprite : Interactable {
 	/// sprite's plane, so it never tilts.
 	/// </summary>
 	private void Update(){
-		float f = Vector3.Dot (transform.up, cameraToLookAt.position - transform.position);
-		Vector3 pos = cameraToLookAt.position - transform.up * f;
+		float amountToFaceForward = Vector3.Dot (transform.up, cameraToLookAt.position - transform.position);
+		Vector3 pos = cameraToLookAt.position - transform.up * amountToFaceForward;
 		transform.LookAt (pos, transform.up);
 	}
 

@@ -157,17 +157,17 @@ public static class MyAdsManager
 			}
         };
 
-        UnityEngine.Advertisements.ShowOptions ho = new UnityEngine.Advertisements.ShowOptions();
-		ho.resultCallback= showResult;
+        UnityEngine.Advertisements.ShowOptions options = new UnityEngine.Advertisements.ShowOptions();
+		options.resultCallback= showResult;
 		
         UnityAdsShown++;
-        UnityEngine.Advertisements.Advertisement.Show(locationID, ho);
+        UnityEngine.Advertisements.Advertisement.Show(locationID, options);
 	}
 	private static void ShowChartboostRewardedAd(CBLocation _location, RewardedAdCompleted callback)
 	{
 		Debug.Log("ShowChartboostRewardedAd for locationID: " + _location);
 
-        Action<CBLocation, int> didCompletCetarget = (location, reward) =>
+        Action<CBLocation, int> didCompleteRewardedVideo = (location, reward) =>
         {
             rewardedAdsSuccessCount++;
             lastAdWatchedTime = Time.unscaledTime;
@@ -177,7 +177,7 @@ public static class MyAdsManager
                 }
         };
         Chartboost.removeAllCompleteRewardedVideoEvents();
-        Chartboost.didCompleteRewardedVideo += didCompletCetarget;
+        Chartboost.didCompleteRewardedVideo += didCompleteRewardedVideo;
 
         CBAdsShown++;
         Chartboost.showRewardedVideo(_location);

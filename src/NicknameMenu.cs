@@ -43,10 +43,10 @@ public class NicknameMenu : MonoBehaviour {
 		// The loading panel stays up until a callback hides it or the menu closes.
 		panelLoading.SetActive (true);
 
-		UpdateUserTitleDisplayNameRequest dn = new UpdateUserTitleDisplayNameRequest () {
+		UpdateUserTitleDisplayNameRequest request = new UpdateUserTitleDisplayNameRequest () {
 			DisplayName = newNickname
 		};
-		PlayFabClientAPI.UpdateUserTitleDisplayName (dn, 
+		PlayFabClientAPI.UpdateUserTitleDisplayName (request, 
 			(UpdateUserTitleDisplayNameResult result)=>{
 				Debug.Log("New nickname set");
 				GameManager.ShowInfo("Nickname changed");

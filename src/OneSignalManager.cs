@@ -24,7 +24,7 @@ public class OneSignalManager : MonoBehaviour {
 			.EndInit();
 	}
 
-	private static OneSignal.NotificationOpened sx;
+	private static OneSignal.NotificationOpened notificationOpened;
 
 	/// <summary>
 	/// Opened notifications are accepted with no further action.

@@ -17,8 +17,8 @@ public class SpacegemSprite : Interactable
         // Removes the offset along the sprite's up axis, so it turns toward the camera only around
         // that axis.
         float amountToFaceForward = Vector3.Dot(transform.up, cameraToLookAt.position - transform.position);
-        Vector3 dir = cameraToLookAt.position - transform.up * amountToFaceForward;
-        transform.LookAt(dir, transform.up);
+        Vector3 pos = cameraToLookAt.position - transform.up * amountToFaceForward;
+        transform.LookAt(pos, transform.up);
     }
 
     protected override void Apply()

@@ -198,23 +198,23 @@ public class VariablesUI : MonoBehaviour
     }
     private GameObject spawnSpacegemUI()
     {
-        var spacegemTestUI = PoolsManager.instance.Spawn(PREFAB_SpacegemUI, Vector3.zero, Quaternion.identity);
-        if (spacegemTestUI)
+        var spacegemUI = PoolsManager.instance.Spawn(PREFAB_SpacegemUI, Vector3.zero, Quaternion.identity);
+        if (spacegemUI)
         {
             spawnedSpacegemUIQte++;
-            spacegemTestUI.GetComponent<CurrencyObjectUI>().Init(spacegemsText.transform.parent.GetComponent<RectTransform>());
+            spacegemUI.GetComponent<CurrencyObjectUI>().Init(spacegemsText.transform.parent.GetComponent<RectTransform>());
         }
-        return spacegemTestUI;
+        return spacegemUI;
     }
     private GameObject spawnGoldUI()
     {
-        var spacegemTestUI = PoolsManager.instance.Spawn(PREFAB_GoldUI, Vector3.zero, Quaternion.identity);
-        if (spacegemTestUI)
+        var goldUI = PoolsManager.instance.Spawn(PREFAB_GoldUI, Vector3.zero, Quaternion.identity);
+        if (goldUI)
         {
             spawnedGoldUIQte++;
-            spacegemTestUI.GetComponent<CurrencyObjectUI>().Init(goldText.transform.parent.GetComponent<RectTransform>());
+            goldUI.GetComponent<CurrencyObjectUI>().Init(goldText.transform.parent.GetComponent<RectTransform>());
         }
-        return spacegemTestUI;
+        return goldUI;
     }
     private void spacegemArrived()
     {

@@ -65,7 +65,7 @@ namespace VelnoLia.TunnelRush
     
     private PaymentButton ContinuePaymentButton;
     
-    private PaymentButton btn3Lifes;
+    private PaymentButton btn5Lifes;
     
     private PaymentButton btnRefillLifes;
     
@@ -73,7 +73,7 @@ namespace VelnoLia.TunnelRush
     float baseTimeScale = 1f;
     float slowPitch = 0.6f;
     float slowTimeScale = 0.6f;
-    float slowStardust = 16f; 
+    float slowStarburst = 16f; 
 
     float m_baseStarburst;
     [HideInInspector]
@@ -81,8 +81,8 @@ namespace VelnoLia.TunnelRush
     {
       get { return m_baseStarburst ; }
       // The slow-motion starburst target is always four times the base. Setting the base, for
-      // example to 2, also sets slowStardust to 8.
-      set { m_baseStarburst = value; slowStardust = m_baseStarburst*4; }
+      // example to 2, also sets slowStarburst to 8.
+      set { m_baseStarburst = value; slowStarburst = m_baseStarburst*4; }
     }
 
     float m_TargetTimeScale;
@@ -276,10 +276,10 @@ namespace VelnoLia.TunnelRush
       ContinuePaymentButton = restartMenu.GetComponentInChildren<PaymentButton>();
       ContinuePaymentButton.OnPaid += continueRun;
       
-      btn3Lifes = GameObject.Find("PaymentButton_2Lifes").GetComponent<PaymentButton>();
+      btn5Lifes = GameObject.Find("PaymentButton_2Lifes").GetComponent<PaymentButton>();
       // These two prices are fixed here, while the continue price is reset on every game over.
-      btn3Lifes.Price = 5;
-      btn3Lifes.OnPaid += ThreeLifesPaid;
+      btn5Lifes.Price = 5;
+      btn5Lifes.OnPaid += FiveLifesPaid;
       
       btnRefillLifes = GameObject.Find("PaymentButton_Refill").GetComponent<PaymentButton>();
       btnRefillLifes.Price = 10;
@@ -413,10 +413,7 @@ namespace VelnoLia.TunnelRush
       }
     }
     
-    /// <summary>
-    /// Despite the name, this grants five lives, which matches the "Qte" value sent to analytics.
-    /// </summary>
-    void ThreeLifesPaid()
+    void FiveLifesPaid()
     {
       LifesManager.AddLife();
       LifesManager.AddLife();
@@ -842,7 +839,7 @@ namespace VelnoLia.TunnelRush
           // normal more gently. At 30 fps the factors are about 0.67 and 0.10.
           m_TargetTimeScale = Mathf.Lerp (m_TargetTimeScale, slowTimeScale, Time.unscaledDeltaTime / 0.05f);
           m_TargetMusicPitch = Mathf.Lerp (m_TargetMusicPitch, slowPitch, Time.unscaledDeltaTime / 0.05f);
-          m_TargetStarburst = Mathf.Lerp (m_TargetStarburst, slowStardust, Time.unscaledDeltaTime / 0.05f);
+          m_TargetStarburst = Mathf.Lerp (m_TargetStarburst, slowStarburst, Time.unscaledDeltaTime / 0.05f);
         } else {
           m_TargetTimeScale = Mathf.Lerp (m_TargetTimeScale, baseTimeScale, Time.unscaledDeltaTime / 0.32f);
           m_TargetMusicPitch = Mathf.Lerp (m_TargetMusicPitch, basePitch, Time.unscaledDeltaTime / 0.32f);
