@@ -30,7 +30,7 @@ public class EconomyTests
     }
 
     [Fact]
-    public void J5_PickUpItems()
+    public void PickUpItems()
     {
         var g = GameRun.Launch();
         g.Play();
@@ -57,7 +57,7 @@ public class EconomyTests
     }
 
     [Fact]
-    public void J6_PowerUps()
+    public void PowerUps()
     {
         var g = GameRun.Launch(() => PlayerPrefs.SetInt("SlowMotionQty", 1));
         g.Play();
@@ -90,7 +90,7 @@ public class EconomyTests
     }
 
     [Fact]
-    public void J7_CrashAndGameOver()
+    public void CrashAndGameOver()
     {
         var g = GameRun.Launch(() => PlayGamesPlatform.PlayerName = "Tester");
         g.Play();
@@ -109,7 +109,7 @@ public class EconomyTests
     }
 
     [Fact]
-    public void J8_AfterACrash_RestartAndHome()
+    public void AfterACrash_RestartAndHome()
     {
         var g = GameRun.Launch();
         g.Do("wait 100");
@@ -126,7 +126,7 @@ public class EconomyTests
     }
 
     [Fact]
-    public void J8_AfterACrash_ContinueAndTryMode()
+    public void AfterACrash_ContinueAndTryMode()
     {
         var g = GameRun.Launch();
         g.Play();
@@ -153,7 +153,7 @@ public class EconomyTests
     }
 
     [Fact]
-    public void J10_Lives()
+    public void Lives()
     {
         var g = GameRun.Launch(() => { PlayerPrefs.SetInt("LifesQte", 0); PlayerPrefsManager.SetDate("LastLifeGivenTime", DateTime.Now.AddMinutes(-7)); PlayerPrefs.SetInt("Spacegems", 15); });
         Assert.Equal("LifesText \"0\"", g.Line("LifesText"));
@@ -182,7 +182,7 @@ public class EconomyTests
     }
 
     [Fact]
-    public void J11_Shop()
+    public void Shop()
     {
         var g = GameRun.Launch();
         g.Do("tap ShopButton", "wait 1", "tap BuyGold30", "tap BuySlowMo", "tap BuyShield", "wait 2");
@@ -334,7 +334,7 @@ public class EconomyTests
     public void GameManager_RestartWithoutLivesShowsNoInterstitialButTheLivesPanel()
     {
         var g = GameRun.Launch(() => { PlayerPrefs.SetInt("LifesQte", 1); PlayerPrefsManager.SetDate("LastLifeGivenTime", DateTime.Now); });
-        // Past the interstitial cooldown (as in J8_AfterACrash_RestartAndHome).
+        // Past the interstitial cooldown (as in AfterACrash_RestartAndHome).
         g.Do("wait 100");
         g.Play();
         FlyToCrash(g);

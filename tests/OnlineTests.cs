@@ -1,4 +1,4 @@
-// J15–J19 (nickname, online leaderboards, Google Play, PlayFab account, Facebook) and the rules they rest on.
+// Nickname, online leaderboards, Google Play, PlayFab account, Facebook, and the rules they rest on.
 using System;
 using System.IO;
 using System.Linq;
@@ -26,7 +26,7 @@ public class OnlineTests
     static int Count(string text, string part) => text.Split('\n').Count(l => l.Contains(part));
 
     [Fact]
-    public void J15_Nickname()
+    public void Nickname()
     {
         var g = GameRun.Launch(() => { PlayFabServer.PlayersFile = OwnPlayers(); PlayFabSettings.DeviceUniqueIdentifier = "td-device"; });
         Assert.Contains("Nickname \"OldName\"", g.Show());
@@ -52,7 +52,7 @@ public class OnlineTests
     }
 
     [Fact]
-    public void J16_OnlineLeaderboards()
+    public void OnlineLeaderboards()
     {
         var g = GameRun.Launch(() => { FB.AccountFile = Account; PlayFabServer.PlayersFile = Players; Host.InternetReachable = false; });
         Assert.NotNull(g.Line("LbPlayFabLogin"));   // launched offline: no PlayFab login yet
@@ -85,7 +85,7 @@ public class OnlineTests
     }
 
     [Fact]
-    public void J17_GooglePlay()
+    public void GooglePlay()
     {
         var g = GameRun.Launch(() => PlayGamesPlatform.PlayerName = "Ace Pilot");
         string shown = g.Do("tap GPLeaderboardsButton", "tap GPAchievementsButton", "wait 0.5");
@@ -109,7 +109,7 @@ public class OnlineTests
     }
 
     [Fact]
-    public void J18_PlayFabAccount()
+    public void PlayFabAccount()
     {
         GameRun.Launch(() => { PlayGamesPlatform.PlayerName = "Ace Pilot"; PlayFabSettings.DeviceUniqueIdentifier = "td-device"; });
         Assert.Equal("td-device", PlayFabServer.LoggedIn.CustomId);
@@ -123,7 +123,7 @@ public class OnlineTests
     }
 
     [Fact]
-    public void J19_Facebook()
+    public void Facebook()
     {
         var g = GameRun.Launch(() => FB.AccountFile = Account);
         Assert.DoesNotContain("[x]", g.Do("tap AskGemsButton", "wait 1", "show", "tap RequestCloseButton", "wait 1"));   // no friend listed yet

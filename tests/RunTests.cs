@@ -37,7 +37,7 @@ public class RunTests
     static List<LevelBlock> Blocks() { return UnityEngine.Object.FindObjectsOfType<LevelBlock>().ToList(); }
 
     [Fact]
-    public void J1_Launch()
+    public void Launch()
     {
         var g = new GameRun(wait: false);
         Assert.Equal(1080, Screen.width);
@@ -54,7 +54,7 @@ public class RunTests
     }
 
     [Fact]
-    public void J2_MainMenu()
+    public void MainMenu()
     {
         var g = new GameRun(wait: false);
         g.Do("wait 2.7");
@@ -72,7 +72,7 @@ public class RunTests
     }
 
     [Fact]
-    public void J3_ChooseAMode()
+    public void ChooseAMode()
     {
         var g = GameRun.Launch(() => PlayerPrefs.SetFloat("GyroModeRecordDistance", 321.5f));
         string menu = g.Show();
@@ -98,7 +98,7 @@ public class RunTests
     }
 
     [Fact]
-    public void J4_PlayARun()
+    public void PlayARun()
     {
         var g = GameRun.Launch(() => PlayerPrefs.SetFloat("TouchModeRecordDistance", 150f));
         g.Play();
@@ -152,7 +152,7 @@ public class RunTests
     }
 
     [Fact]
-    public void J9_Pause()
+    public void Pause()
     {
         var g = GameRun.Launch();
         g.Play();
@@ -171,7 +171,7 @@ public class RunTests
     }
 
     [Fact]
-    public void J22_Tutorials()
+    public void Tutorials()
     {
         var g = new GameRun(() => PlayerPrefs.SetInt("AllTimeTotalDistance", 5000));
         Assert.Contains("TutoGameModesText", g.Show());
@@ -201,7 +201,7 @@ public class RunTests
     }
 
     [Fact]
-    public void J25_VisualEffectsAndSmallParts()
+    public void VisualEffectsAndSmallParts()
     {
         var g = GameRun.Launch(() => PlayerPrefs.SetInt("BloomQuality", (int)BloomManager.BloomQualities.Low));
         var bloom = GameRun.Find<AmplifyBloomEffect>();

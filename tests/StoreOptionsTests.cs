@@ -32,7 +32,7 @@ public class StoreOptionsTests
     }
 
     [Fact]
-    public void J12_RealMoneyShop()
+    public void RealMoneyShop()
     {
         var g = GameRun.Launch();
         g.Do("tap ShopButton", "wait 1");
@@ -54,7 +54,7 @@ public class StoreOptionsTests
     }
 
     [Fact]
-    public void J13_Ships()
+    public void Ships()
     {
         var g = GameRun.Launch();
         g.Do("tap NextShipButton", "wait 1");
@@ -79,7 +79,7 @@ public class StoreOptionsTests
     }
 
     [Fact]
-    public void J14_Options()
+    public void Options()
     {
         var g = GameRun.Launch();
         g.Do("tap OptionsButton", "wait 1");
@@ -119,7 +119,7 @@ public class StoreOptionsTests
     }
 
     [Fact]
-    public void J20_Ads()
+    public void Ads()
     {
         var g = GameRun.Launch(() => { Chartboost.Fill = false; Advertisement.Result = ShowResult.Skipped; });
         g.Do("tap PlayButton", "wait 1", "tap StartButton");
@@ -148,7 +148,7 @@ public class StoreOptionsTests
     }
 
     [Fact]
-    public void J21_RateTheApp()
+    public void RateTheApp()
     {
         GameRun.Launch();
         GameRun.Relaunch();
@@ -164,7 +164,7 @@ public class StoreOptionsTests
     }
 
     [Fact]
-    public void J23_LaunchAndCloseStatistics()
+    public void LaunchAndCloseStatistics()
     {
         var g = GameRun.Launch();
         Assert.Equal(1, Last("AppLaunched", "CounterAppLaunched"));
@@ -177,7 +177,7 @@ public class StoreOptionsTests
     }
 
     [Fact]
-    public void J24_PushNotifications()
+    public void PushNotifications()
     {
         GameRun.Launch(() => PlayerPrefs.SetInt("PushNotifications", 0));
         Assert.NotNull(OneSignal.AppId);
@@ -185,7 +185,7 @@ public class StoreOptionsTests
     }
 
     [Fact]
-    public void J26_DebugActions()
+    public void DebugActions()
     {
         var g = GameRun.Launch(() => Facebook.Unity.FB.AccountFile = GameRun.RepoFile("stubs/Facebook/account.json"));
         g.Do("tap OptionsButton", "wait 1", "tap OptionsFBLogin", "wait 1");
